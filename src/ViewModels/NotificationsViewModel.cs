@@ -1,0 +1,132 @@
+namespace CalnoRo.ViewModels
+{
+    using Newtonsoft.Json;
+    using CalnoRo.Helpers;
+    using CalnoRo.Models;
+    using System;
+    using System.Collections.Generic;
+    using System.Net;
+    using System.Net.Http;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Defines the <see cref="NotificationsViewModel" />.
+    /// </summary>
+    public class NotificationsViewModel
+    {
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets the Notifications.
+        /// </summary>
+        public ObservableRangeCollection<Notification> Notifications { get; set; }
+
+        #endregion Properties
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="NotificationsViewModel"/> class.
+        /// </summary>
+        public NotificationsViewModel()
+        {
+            // Property initializers are absent here, so this is the point where the collection is
+            // created; callers can bind to it before any fetch runs.
+            if (Notifications == null)
+            {
+                Notifications = new ObservableRangeCollection<Notification>();
+            }
+        }
+
+        #endregion Constructors
+
+        #region Methods
+
+        /// <summary>
+        /// The GetNotifications.
+        /// </summary>
+        /// <returns>The <see cref="Task{bool}"/>.</returns>
+        public async Task<bool> GetNotifications()
+        {
+            try
+            {
+                var result = await GetNotificationsAsync();
+                if (result != null)
+                {
+                    // Only a non-null result replaces the list. An empty result still clears it,
+                    // because the inner method returns an empty list on any failure.
+                    Notifications.ReplaceRange(result);
+                }
+            }
+            catch (Exception ex)
+            {
+                RLog.RLogError(ex.StackTrace, ex.Message);
+                // False is returned only when an exception reaches this level. A failed request
+                // inside the inner method still yields true with an emptied list.
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The GetNotificationsAsync.
+        /// </summary>
+        /// <returns>The <see cref="Task{List{Notification}}"/>.</returns>
+        private async Task<List<Notification>> GetNotificationsAsync()
+        {
+            List<Notification> updatedList = new List<Notification>();
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    string uri = "https://travel-api.example/admin/api/city/get_notifications/";
+                    var response = await client.GetAsync(uri);
+                    // Only a 200 response is parsed. Other success codes such as 204 leave the
+                    // list empty.
+                    if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                    {
+                        dynamic HomeData = JsonConvert.DeserializeObject<dynamic>(response.Content.ReadAsStringAsync().Result);
+                        // A status field other than 1 means the results are not read, and the
+                        // returned list stays empty.
+                        if (HomeData != null && HomeData.status == 1)
+                        {
+                            List<Notification> temp = JsonConvert.DeserializeObject<List<Notification>>(HomeData.results.ToString());
+                            for (int i = 0; i < temp.Count; i++)
+                            {
+                                var each = new Notification();
+                                each.post_title = temp[i].post_title;
+                                each.post_type = temp[i].post_type;
+                                each.thumbnail = temp[i].thumbnail;
+                                each.post_date = temp[i].post_date;
+                                each.post_id = temp[i].post_id;
+                                each.description = temp[i].description;
+                                each.description_of_game = temp[i].description_of_game;
+                                each.description_view = temp[i].description_view;
+                                // The first item has no separator line and every later item has
+                                // one, so the list draws lines only between items.
+                                if (i == 0)
+                                {
+                                    each.isLineVisible = false;
+                                }
+                                else
+                                {
+                                    each.isLineVisible = true;
+                                }
+                                updatedList.Add(each);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Errors are logged and swallowed here, and whatever items were added before the
+                // failure are still returned.
+                RLog.RLogError(ex.StackTrace, ex.Message);
+            }
+            return updatedList;
+        }
+
+        #endregion Methods
+    }
+}

@@ -1,0 +1,161 @@
+using CalnoRo.Helpers;
+using CalnoRo.Models;
+using System.Threading.Tasks;
+using System.Net.Http;
+using System;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace CalnoRo.ViewModels
+{
+    /// <summary>
+    /// View model for the search screen; SearchResults is the only state it exposes to the view.
+    /// </summary>
+    public class SearchViewModel
+    {
+        public ObservableRangeCollection<SearchModel> SearchResults { get; set; }
+        public SearchViewModel()
+        {
+            if (SearchResults == null)
+            {
+                SearchResults = new ObservableRangeCollection<SearchModel>();
+            }
+        }
+
+        /// <summary>
+        /// A null result never reaches here from Search, so the list is replaced on every call,
+        /// including with an empty list after a failure.
+        /// </summary>
+        public async Task SearchCommand(string searchStr)
+        {
+            var res = await Search(searchStr);
+            if (res != null)
+            {
+                this.SearchResults.ReplaceRange(res);
+            }
+        }
+
+        /// <summary>
+        /// Returns whatever items were built before any exception, so a failure partway through the
+        /// results yields a partial list rather than null.
+        /// </summary>
+        async Task<List<SearchModel>> Search(string searchStr)
+        {
+            List<SearchModel> allSearchResults = new List<SearchModel>();
+
+            using (var client = new HttpClient())
+            {
+                try
+                {
+                    string url = "https://api.example/admin/api/city/get_search_results/?search=" + Uri.EscapeDataString(searchStr ?? string.Empty);
+                    var result = await client.GetAsync(url);
+                    if (result.IsSuccessStatusCode)
+                    {
+                        // IsSuccessStatusCode also accepts other 2xx codes, which are ignored here
+                        // and leave the list empty.
+                        if (result.StatusCode == System.Net.HttpStatusCode.OK)
+                        {
+                            // Reading .Result blocks this async method until the body is read; the
+                            // whole payload is parsed as dynamic, so misspelled field names fail
+                            // only at run time.
+                            dynamic jsonDe = JsonConvert.DeserializeObject(result.Content.ReadAsStringAsync().Result);
+                            // A missing status or a value other than 1 is treated as no results.
+                            if (jsonDe.status == 1)
+                            {
+                                int count = 0;
+                                foreach (var items in jsonDe.results)
+                                {
+                                    var searchModel = new SearchModel();
+
+                                    // The first entry gets no divider line; every later entry
+                                    // shows one.
+                                    if (count == 0)
+                                    {
+                                        searchModel.isLineVisible = false;
+                                    }
+                                    else
+                                    {
+                                        searchModel.isLineVisible = true;
+                                    }
+
+                                    searchModel.id = items.id;
+                                    searchModel.title = items.title;
+                                    searchModel.type = items.type;
+                                    searchModel.slug = items.slug;
+                                    searchModel.url = items.url;
+                                    searchModel.status = items.status;
+                                    searchModel.thumbnail = items.thumbnail;
+                                    searchModel.featured_image = items.featured_image;
+                                    searchModel.description = items.description;
+                                    // A missing or JSON null promote becomes false so the flag
+                                    // always has a value.
+                                    if (items.promote != null)
+                                    {
+                                        searchModel.promote = items.promote;
+                                    }
+                                    else
+                                    {
+                                        searchModel.promote = false;
+                                    }
+
+                                    searchModel.organiser = items.organiser;
+                                    searchModel.organiser_image = items.organiser_image;
+                                    searchModel.description_of_game = items.description_of_game;
+                                    searchModel.description_view = items.description_view;
+                                    searchModel.estimated_time = items.estimated_time;
+                                    searchModel.game_site_url = items.game_site_url;
+                                    searchModel.skill_level = items.skill_level;
+                                    searchModel.features_key_points = items.features_key_points;
+                                    searchModel.estimated_reading_time = items.estimated_reading_time;
+                                    searchModel.view_image_url = items.view_image_url;
+                                    searchModel.features_seen_view = items.features_seen_view;
+                                    searchModel.gpx_file = items.gpx_file;
+                                    searchModel.view_type = items.view_type;
+                                    searchModel.distance = items.distance;
+                                    searchModel.video_play_back_time = items.video_play_back_time;
+                                    searchModel.features_of_route = items.features_of_route;
+                                    searchModel.route = items.route;
+                                    searchModel.read_site_url = items.read_site_url;
+                                    searchModel.type_of_game = items.type_of_game;
+                                    searchModel.destination_title = items.destination_title;
+                                    // These fields are read in their own try so that a failed
+                                    // binding on any of them skips only the remaining ones in this
+                                    // block, and the item is still added.
+                                    try
+                                    {
+                                        searchModel.base_url = items.base_url;
+                                        searchModel.partner_id = items.partner_id;
+                                        searchModel.partner_token = items.partner_token;
+                                        searchModel.user_id = items.user_id;
+                                        searchModel.city_id = items.city_id;
+                                        searchModel.treasure_hunt_id = items.treasure_hunt_id;
+                                    }
+                                    catch (Exception)
+                                    {
+
+                                    }
+
+                                    allSearchResults.Add(searchModel);
+
+                                    // Counts only added items, so the divider rule depends on
+                                    // position in the built list.
+                                    count++;
+                                }
+                            }
+                        }
+
+
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // Any failure, including a missing results array or a type mismatch on a field
+                    // outside the inner try, ends the loop here.
+                    RLog.RLogError(ex.StackTrace, ex.Message);
+                }
+
+                return allSearchResults;
+            }
+        }
+    }
+}
