@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace CalnoRo.Models
+namespace FBLogin.Models
 {
     /// <summary>
     /// Unannotated properties bind by Newtonsoft.Json's case-insensitive name matching; snake_case

@@ -30,7 +30,7 @@ namespace CalnoRo.ViewModels
             {
                 using (var client = new HttpClient())
                 {
-                    string endpoint = "https://api.example/admin/api/city/get_page/?slug=about";
+                    string endpoint = AppConstants.ServerUrl + "/admin/api/city/get_page/?slug=about";
                     var response = await client.GetAsync(endpoint);
 
                     if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)

@@ -59,7 +59,7 @@ namespace CalnoRo.ViewModels
             {
                 using (var client = new HttpClient())
                 {
-                    var url = "https://app.example/admin/api/city/get_completed_runs/?user_email=" +
+                    var url = AppConstants.ServerUrl + "/admin/api/city/get_completed_runs/?user_email=" +
                       Uri.EscapeDataString(Preferences.Get(AppConstants.KEY_EMAIL, null) ?? string.Empty);
                     var response = await client.GetAsync(url);
 

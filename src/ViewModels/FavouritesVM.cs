@@ -67,7 +67,7 @@ namespace CalnoRo.ViewModels
                 {
                     // With no stored e-mail the query carries an empty user_email rather than
                     // being skipped; escaping keeps characters like + and @ intact in the query.
-                    var endpoint = $"https://travel.example/admin/api/city/get_favorites/?user_email={Uri.EscapeDataString(Email ?? string.Empty)}";
+                    var endpoint = $"{AppConstants.ServerUrl}/admin/api/city/get_favorites/?user_email={Uri.EscapeDataString(Email ?? string.Empty)}";
 
                     var response = await client.GetAsync(endpoint);
 

@@ -25,7 +25,7 @@ namespace CalnoRo.ViewModels
                     var userEmailParam = Uri.EscapeDataString(userEmail ?? string.Empty);
                     var feedbackParam = Uri.EscapeDataString(feedbackStr ?? string.Empty);
 
-                    string feedbackUrl = $"https://feedback.example/admin/api/city/feedback/?user_name={userNameParam}&user_email={userEmailParam}&feedback={feedbackParam}";
+                    string feedbackUrl = $"{AppConstants.ServerUrl}/admin/api/city/feedback/?user_name={userNameParam}&user_email={userEmailParam}&feedback={feedbackParam}";
 
                     var response = await client.GetAsync(feedbackUrl);
 

@@ -19,7 +19,7 @@ namespace CalnoRo.ViewModels
             {
                 using (HttpClient client = new HttpClient())
                 {  
-                    var urlBuilder = "https://www.accounts.example/users/password";
+                    var urlBuilder = AppConstants.ServerUrl + "/users/password";
 
                     var userStr = "\"user\"";
                     var emailStr = "\"email\"";

@@ -19,7 +19,7 @@ namespace CalnoRo.ViewModels
             {
                 try
                 {
-                    string url = "https://www.accounts.example/api/v1/sign_in";
+                    string url = AppConstants.ServerUrl + "/api/v1/sign_in";
 
                     LoginRequestPojo loginRequestPojo = new LoginRequestPojo()
                     {

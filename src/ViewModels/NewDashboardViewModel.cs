@@ -63,7 +63,7 @@ namespace CalnoRo.ViewModels
             {
                  using (var client = new HttpClient())
                 {
-                    var uri = "https://travel-app.example/admin/api/city/get_category_details/";
+                    var uri = AppConstants.ServerUrl + "/admin/api/city/get_category_details/";
 
                     // making a GET request here the result of API will
                     // be stored in response object
@@ -156,7 +156,7 @@ namespace CalnoRo.ViewModels
                 using (var client = new HttpClient())
                 {
                     // With no stored email, the request is sent with an empty user_email value.
-                    var uri = "https://travel-app.example/admin/api/city/get_favorites/?user_email=" + Uri.EscapeDataString(Email ?? string.Empty);
+                    var uri = AppConstants.ServerUrl + "/admin/api/city/get_favorites/?user_email=" + Uri.EscapeDataString(Email ?? string.Empty);
 
                     // making a GET request here the result of API will
                     // be stored in response object

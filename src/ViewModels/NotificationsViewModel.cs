@@ -79,7 +79,7 @@ namespace CalnoRo.ViewModels
             {
                 using (var client = new HttpClient())
                 {
-                    string uri = "https://travel-api.example/admin/api/city/get_notifications/";
+                    string uri = AppConstants.ServerUrl + "/admin/api/city/get_notifications/";
                     var response = await client.GetAsync(uri);
                     // Only a 200 response is parsed. Other success codes such as 204 leave the
                     // list empty.

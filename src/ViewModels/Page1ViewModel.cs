@@ -48,7 +48,7 @@ namespace CalnoRo.ViewModels
             {
                 using (var client = new HttpClient())
                 {
-                    string url = "https://destinations.example/admin/api/city/get_category_details/";
+                    string url = AppConstants.ServerUrl + "/admin/api/city/get_category_details/";
                     var response = await client.GetAsync(url);
 
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)

@@ -46,7 +46,7 @@ namespace CalnoRo.ViewModels
             {
                 using (var client = new HttpClient())
                 {
-                    string uri = "https://travel-api.example/admin/api/city/get_page/?slug=privacy-policy";
+                    string uri = AppConstants.ServerUrl + "/admin/api/city/get_page/?slug=privacy-policy";
                     var response = await client.GetAsync(uri);
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                     {

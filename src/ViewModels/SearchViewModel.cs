@@ -47,7 +47,7 @@ namespace CalnoRo.ViewModels
             {
                 try
                 {
-                    string url = "https://api.example/admin/api/city/get_search_results/?search=" + Uri.EscapeDataString(searchStr ?? string.Empty);
+                    string url = AppConstants.ServerUrl + "/admin/api/city/get_search_results/?search=" + Uri.EscapeDataString(searchStr ?? string.Empty);
                     var result = await client.GetAsync(url);
                     if (result.IsSuccessStatusCode)
                     {

@@ -27,7 +27,7 @@ namespace CalnoRo.ViewModels
             {
                 try
                 {
-                    var Url = "https://www.app.backend.example/api/v1/profiles_create";
+                    var Url = AppConstants.ServerUrl + "/api/v1/profiles_create";
 
                     var profile = "\"profile\"";
                     var city_name = "\"city_name\"";

@@ -36,7 +36,7 @@ namespace CalnoRo.ViewModels
                         // Adding sends favorite_status=1, while the same endpoint in
                         // SingleDestinationViewModel sends 0; keep the value matching what the
                         // caller expects.
-                        var url = $"https://travel-portal.example/admin/api/city/add_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "&favorite_status=1";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/add_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "&favorite_status=1";
                         var res = await client.GetAsync(url);
                         // Only a 200 counts; other 2xx codes such as 201 or 204 still return
                         // false.
@@ -65,7 +65,7 @@ namespace CalnoRo.ViewModels
                     using (var client = new HttpClient())
                     {
                         // This URL string starts with a space, unlike the other endpoints.
-                        var url = $" https://travel-portal.example/admin/api/city/delete_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
+                        var url = $" {AppConstants.ServerUrl}/admin/api/city/delete_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
                         var res = await client.GetAsync(url);
                         if (res.IsSuccessStatusCode && res.StatusCode == HttpStatusCode.OK)
                         {
@@ -92,7 +92,7 @@ namespace CalnoRo.ViewModels
                     {
                         // A 200 response alone is not enough here; the body's status field must
                         // equal 1 for the destination to count as saved.
-                        var url = $"https://travel-portal.example/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
                         var res = await client.GetAsync(url);
                         if (res.IsSuccessStatusCode && res.StatusCode == HttpStatusCode.OK)
                         {

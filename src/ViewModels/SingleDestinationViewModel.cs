@@ -72,7 +72,7 @@ namespace CalnoRo.ViewModels
                     {
                         // This class sends favorite_status=0 to add_favorites, while
                         // SingleDestinationDetailVM sends 1 to the same endpoint.
-                        var url = $"https://travel-portal.example/admin/api/city/add_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "&favorite_status=0";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/add_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "&favorite_status=0";
                         var res = await client.GetAsync(url);
                         if (res.IsSuccessStatusCode && res.StatusCode == HttpStatusCode.OK)
                         {
@@ -97,7 +97,7 @@ namespace CalnoRo.ViewModels
                 {
                     using (var client = new HttpClient())
                     {
-                        var url = $"https://travel-portal.example/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
                         var res = await client.GetAsync(url);
                         if (res.IsSuccessStatusCode && res.StatusCode == HttpStatusCode.OK)
                         {
@@ -127,7 +127,7 @@ namespace CalnoRo.ViewModels
                 {
                     using (var client = new HttpClient())
                     {
-                        var url = $"https://travel-portal.example/admin/api/city/delete_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/delete_favorites/?user_email=" + Uri.EscapeDataString(email) + "&post_id=" + id + "";
                         // An IndexOutOfRangeException from the request is taken as a successful
                         // delete and returns true.
                         try
@@ -168,7 +168,7 @@ namespace CalnoRo.ViewModels
                 {
                     using (var client = new HttpClient())
                     {
-                        var url = $"https://travel-portal.example/admin/api/city/get_category_posts/?id=" + id + "";
+                        var url = $"{AppConstants.ServerUrl}/admin/api/city/get_category_posts/?id=" + id + "";
                         var res = await client.GetAsync(url);
 
                         if (res.IsSuccessStatusCode && res.StatusCode == HttpStatusCode.OK)
@@ -183,7 +183,7 @@ namespace CalnoRo.ViewModels
                         }
 
                         //Get favourites exist
-                        var favurl = $"https://travel-portal.example/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(Email ?? string.Empty) + "&post_id=" + id + "";
+                        var favurl = $"{AppConstants.ServerUrl}/admin/api/city/get_favorites_exsist/?user_email=" + Uri.EscapeDataString(Email ?? string.Empty) + "&post_id=" + id + "";
                         var favres = await client.GetAsync(favurl);
                         if (favres.IsSuccessStatusCode && favres.StatusCode == HttpStatusCode.OK)
                         {

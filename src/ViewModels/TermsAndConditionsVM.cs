@@ -24,7 +24,7 @@ namespace CalnoRo.ViewModels
             {
                 using (HttpClient client = new HttpClient())
                 {
-                    string url = "https://api.example/admin/api/city/get_page/?slug=terms-of-use";
+                    string url = AppConstants.ServerUrl + "/admin/api/city/get_page/?slug=terms-of-use";
                     HttpResponseMessage response = await client.GetAsync(url);
                     if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)
                     {

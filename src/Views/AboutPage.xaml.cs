@@ -42,7 +42,7 @@ namespace CalnoRo.Views
                         Content = indicator;
                     });
                     // The BindingContext is the AboutViewModel declared in the page's XAML.
-                    await (this.BindingContext as AboutViewModel).GetAboutRunCation();
+                    await (this.BindingContext as AboutViewModel).GetAboutWelmeDor();
 
                     // Set only after the fetch completes, so a failed load is tried again on the
                     // next appearance, while a successful one is not repeated.

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Plugin.Connectivity;
-using CalnoRo.Views.CustomControls;
 
 namespace CalnoRo.Views
 {

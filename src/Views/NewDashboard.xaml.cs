@@ -311,7 +311,7 @@ namespace CalnoRo.Views
                     {
                         Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Favourites Single Content Page" } });
                         SingleDestinationModel singleDestination = GetSingleDestinationModel(item);
-                        Navigation.PushModalAsync(new SingleDestinationDetailPage(singleDestination, singleDestination.title));
+                        Navigation.PushModalAsync(new SingleDestinationDetailPage(singleDestination, singleDestination.title, null));
 
                     }
 

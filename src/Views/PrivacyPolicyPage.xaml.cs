@@ -32,7 +32,7 @@ namespace CalnoRo.Views
                     // Content keeps the layout for the restore below.
                     Content = indicator;
                 });
-                await (this.BindingContext as ViewModels.PrivacyPolicyVM)?.GetRunCationPolicy();
+                await (this.BindingContext as ViewModels.PrivacyPolicyVM)?.GetWelmeDorPolicy();
                 var x = pp.Text;
              
             }

@@ -1,6 +1,5 @@
 using Microsoft.AppCenter.Analytics;
 using Plugin.Connectivity;
-using CalnoRo.CustomControls;
 using CalnoRo.Helpers;
 using CalnoRo.Models;
 using CalnoRo.Services;

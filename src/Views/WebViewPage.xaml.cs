@@ -187,7 +187,7 @@ namespace CalnoRo.Views
                 {
                     // A null email becomes an empty user_email value. A null id formats as an
                     // empty post_id, as in "&post_id=".
-                    string url = $"https://app-backend.example/admin/api/city/add_completed_runs/?user_email={Uri.EscapeDataString(email ?? string.Empty)}&post_id={id}";
+                    string url = $"{AppConstants.ServerUrl}/admin/api/city/add_completed_runs/?user_email={Uri.EscapeDataString(email ?? string.Empty)}&post_id={id}";
                     HttpResponseMessage response = await client.GetAsync(url);
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                     {

@@ -86,7 +86,7 @@ namespace CalnoRo.Views
                 {
                     // The email is escaped for the query string; a null id formats as an empty
                     // post_id.
-                    string apiUrl = string.Format("https://app-backend.example/admin/api/city/add_completed_runs/?user_email={0}&post_id={1}",Uri.EscapeDataString(email ?? string.Empty),id);
+                    string apiUrl = string.Format(AppConstants.ServerUrl + "/admin/api/city/add_completed_runs/?user_email={0}&post_id={1}",Uri.EscapeDataString(email ?? string.Empty),id);
                     HttpResponseMessage response = await client.GetAsync(apiUrl);
                     // Only status 200 counts as success; any other 2xx code is logged and returns
                     // false.
