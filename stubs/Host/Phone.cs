@@ -27,7 +27,7 @@ using Xamarin.Forms.Social.Data;
 
 namespace Host
 {
-    public class Phone : SynchronizationContext, IPlatformServices, ISystemResourcesProvider, INativeHelper, IOrientationHandler, IFacebookManager
+    public class Phone : SynchronizationContext, IDisposable, IPlatformServices, ISystemResourcesProvider, INativeHelper, IOrientationHandler, IFacebookManager
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly List<Page> modals = new List<Page>();
@@ -53,7 +53,6 @@ namespace Host
         public Phone(string serverUrl)
         {
             AppConstants.ServerUrl = serverUrl.TrimEnd('/');
-            SetSynchronizationContext(this);
             Device.PlatformServices = this;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(this);
             DependencyService.RegisterSingleton<INativeHelper>(this);
@@ -65,13 +64,27 @@ namespace Host
                 Print($"ALERT {alert.Title} {alert.Message} [{(answer ? alert.Accept : alert.Cancel)}]");
                 Post(_ => alert.SetResult(answer), null);
             });
-            PopupNavigation.Instance.Pushed += (sender, popup) => Show(popup);
-            PopupNavigation.Instance.Popped += (sender, popup) => popup.SendDisappearing();
+            PopupNavigation.Instance.Pushed += Popup_Pushed;
+            PopupNavigation.Instance.Popped += Popup_Popped;
             Console.SetOut(output = new Recorder(Console.Out));
         }
 
+        /// <summary>Switches the device off, so that another can start in this process.</summary>
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            PopupNavigation.Instance.Pushed -= Popup_Pushed;
+            PopupNavigation.Instance.Popped -= Popup_Popped;
+            PopupNavigation.Instance.PopAllAsync();
+            Console.SetOut(output.Screen);
+        }
+
+        void Popup_Pushed(object sender, PopupPage popup) => Show(popup);
+
+        void Popup_Popped(object sender, PopupPage popup) => popup.SendDisappearing();
+
         /// <summary>Creates the app, shows its first page and sends start.</summary>
-        public void Start()
+        public void Start() => Do(() =>
         {
             App = new App();
             App.ModalPushed += (sender, e) =>
@@ -95,8 +108,7 @@ namespace Host
             };
             ShowMainPage();
             App.SendStart();
-            Pump();
-        }
+        });
 
         void ShowMainPage()
         {
@@ -128,18 +140,27 @@ namespace Host
         void Print(string line) => Console.WriteLine(line);
 
         /// <summary>The hardware back button: where the page does not handle it, the app is left.</summary>
-        public void Back()
+        public void Back() => Do(() =>
         {
             if (!Current.SendBackButtonPressed())
                 QuitApplication();
-            Pump();
-        }
+        });
 
-        /// <summary>Runs what is queued on the main thread and returns once nothing more is ready.</summary>
-        public void Pump()
+        /// <summary>Runs action on the main thread, then what it queued there, until nothing more is ready.</summary>
+        public void Do(Action action)
         {
-            while (queue.TryTake(out var action))
+            var outer = SynchronizationContext.Current;
+            SetSynchronizationContext(this);
+            try
+            {
                 action();
+                while (queue.TryTake(out var next))
+                    next();
+            }
+            finally
+            {
+                SetSynchronizationContext(outer);
+            }
         }
 
         /// <summary>Runs the main thread until probe gives a value, or throws after the time-out.</summary>
@@ -148,14 +169,14 @@ namespace Host
             var end = DateTime.Now.AddSeconds(seconds);
             while (true)
             {
-                Pump();
-                var value = probe();
+                var value = default(T);
+                Do(() => value = probe());
                 if (!EqualityComparer<T>.Default.Equals(value, default))
                     return value;
                 if (DateTime.Now > end)
                     throw new TimeoutException("Nothing came on " + Current?.GetType().Name + ". Printed:\n" + Printed);
                 if (queue.TryTake(out var action, 20))
-                    action();
+                    Do(action);
             }
         }
 
@@ -175,7 +196,7 @@ namespace Host
 
         /// <summary>A tap on the visible text, image file or name given: on a button, it clicks; elsewhere the
         /// nearest tap recognizer, on the element or around it, gets it.</summary>
-        public void Tap(string target)
+        public void Tap(string target) => Do(() =>
         {
             var page = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Current;
             var (element, view, _) = Descendants(page).SelectMany(Targets)
@@ -189,8 +210,7 @@ namespace Host
                     tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
                 tap.SendTapped(view);
             }
-            Pump();
-        }
+        });
 
         // A label with spans is tapped through its spans, which share its place on screen.
         static IEnumerable<(Element element, View view, string text)> Targets(Element e) =>
@@ -207,31 +227,22 @@ namespace Host
         };
 
         /// <summary>Types text into the named entry, editor or search bar of the page shown.</summary>
-        public void Type(string name, string text)
-        {
-            Current.FindByName<InputView>(name).Text = text;
-            Pump();
-        }
+        public void Type(string name, string text) => Do(() => Current.FindByName<InputView>(name).Text = text);
 
         /// <summary>The keyboard's enter key on the named entry or search bar.</summary>
-        public void Enter(string name)
+        public void Enter(string name) => Do(() =>
         {
             if (Current.FindByName<Element>(name) is SearchBar bar)
                 ((ISearchBarController)bar).OnSearchButtonPressed();
             else
                 ((IEntryController)Current.FindByName<Entry>(name)).SendCompleted();
-            Pump();
-        }
+        });
 
         /// <summary>The first visible list of the page shown.</summary>
         public ListView List => Descendants(Current).OfType<ListView>().FirstOrDefault();
 
         /// <summary>A touch on the item at index of the first visible list.</summary>
-        public void Select(int index)
-        {
-            List.SelectedItem = List.ItemsSource.Cast<object>().ElementAt(index);
-            Pump();
-        }
+        public void Select(int index) => Do(() => List.SelectedItem = List.ItemsSource.Cast<object>().ElementAt(index));
 
         // The main thread.
         public override void Post(SendOrPostCallback callback, object state) => queue.Add(() => callback(state));
@@ -300,9 +311,7 @@ namespace Host
         public void Login(Action<FacebookUser, string> onLoginComplete) =>
             queue.Add(() => onLoginComplete(FacebookUser, FacebookUser == null ? "Facebook sign-in failed: no Facebook account on this device." : null));
 
-        public void Logout()
-        {
-        }
+        public void Logout() => Print("FACEBOOK logged out");
 
         /// <summary>The app's own storage (the image cache), a folder of the temporary folder.</summary>
         class Storage : IIsolatedStorageFile
@@ -326,12 +335,13 @@ namespace Host
         /// <summary>Keeps what is printed, and shows it too.</summary>
         class Recorder : TextWriter
         {
-            readonly TextWriter screen;
             readonly StringBuilder text = new StringBuilder();
 
-            public Recorder(TextWriter screen) => this.screen = screen;
+            public Recorder(TextWriter screen) => Screen = screen;
 
-            public override Encoding Encoding => screen.Encoding;
+            public TextWriter Screen { get; }
+
+            public override Encoding Encoding => Screen.Encoding;
 
             public override void Write(char value) => Write(value.ToString());
 
@@ -339,7 +349,7 @@ namespace Host
             {
                 lock (text)
                     text.Append(value);
-                screen.Write(value);
+                Screen.Write(value);
             }
 
             public override string ToString()

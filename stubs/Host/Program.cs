@@ -41,8 +41,8 @@ while (true)
             case "type": phone.Type(words[1], words.Length > 2 ? words[2] : ""); break;
             case "enter": phone.Enter(words[1]); break;
             case "select": phone.Select(int.Parse(words[1])); break;
-            case "swipe": Phone.Descendants(phone.Current).OfType<CarouselViewControl>().First().Position++; break;
-            case "refresh": ((IListViewController)phone.List).SendRefreshing(); break;
+            case "swipe": phone.Do(() => Phone.Descendants(phone.Current).OfType<CarouselViewControl>().First().Position++); break;
+            case "refresh": phone.Do(() => ((IListViewController)phone.List).SendRefreshing()); break;
             case "back": phone.Back(); break;
         }
     }

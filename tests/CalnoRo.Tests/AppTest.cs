@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using CalnoRo.Helpers;
+using Host;
+using Microsoft.AspNetCore.Builder;
+using Plugin.Connectivity;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+// Xamarin.Forms keeps one application, one messaging centre and one main thread per process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CalnoRo.Tests
+{
+    /// <summary>
+    /// Each test gets a fresh backend stand-in on a free loopback port, empty preferences, a
+    /// connected network and a device stand-in pointed at that backend.
+    /// </summary>
+    public abstract class AppTest : IDisposable
+    {
+        protected readonly WebApplication Server;
+        protected readonly Phone Phone;
+
+        protected AppTest()
+        {
+            Environment.SetEnvironmentVariable("CALNORO_PREFERENCES", Path.Combine(Path.GetTempPath(), "calnoro-tests.json"));
+            Preferences.Clear();
+            CrossConnectivity.Current.IsConnected = true;
+            Server = Backend.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            Server.StartAsync().GetAwaiter().GetResult();
+            Phone = new Phone(Server.Urls.First());
+        }
+
+        public void Dispose()
+        {
+            Phone.Dispose();
+            Server.StopAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>Starts the app signed in, as after a saved login.</summary>
+        protected void StartSignedIn(string email = "ann@example.com", string name = "Ann")
+        {
+            Preferences.Set(AppConstants.KEY_EMAIL, email);
+            Preferences.Set(AppConstants.KEY_USERNAME, name);
+            Phone.Start();
+        }
+
+        protected TPage WaitForPage<TPage>() where TPage : Page => Phone.WaitFor(() => Phone.Current as TPage);
+
+        protected void WaitForPrinted(string text) => Phone.WaitFor(() => Phone.Printed.Contains(text));
+
+        /// <summary>The items of the first visible list, once there is one.</summary>
+        protected object[] Items() => Phone.List?.ItemsSource?.Cast<object>().ToArray();
+
+        protected T Named<T>(string name) where T : Element => Phone.Current.FindByName<T>(name);
+    }
+}
