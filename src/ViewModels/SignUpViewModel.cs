@@ -81,7 +81,7 @@ namespace CalnoRo.ViewModels
                                 // Prepending "" turns the dynamic value into a string, so a
                                 // missing field is stored as "".
                                 Preferences.Set(AppConstants.KEY_AUTH_TOKEN, "" + json_obj.auth_token);
-                                Preferences.Set(AppConstants.KEY_USERNAME, "" + json_obj.usernames);
+                                Preferences.Set(AppConstants.KEY_USERNAME, "" + json_obj.username);
                                 Preferences.Set(AppConstants.KEY_EMAIL, mEmail);
                                 Preferences.Set(AppConstants.KEY_PROFILE_PIC, null);
 

@@ -120,11 +120,11 @@ namespace Host
 
         void Show(Page page)
         {
-            Print("PAGE " + page.GetType().Name);
+            Print((page is PopupPage ? "POPUP " : "PAGE ") + page.GetType().Name);
             page.IsPlatformEnabled = true;
             page.SendAppearing();
             // The web view: each page reports itself as loaded, and a script is only printed.
-            foreach (var webView in Descendants(page).OfType<WebView>().Where(loaded.Add))
+            foreach (var webView in Descendants(page, true).OfType<WebView>().Where(loaded.Add))
             {
                 var url = (webView.Source as UrlWebViewSource)?.Url;
                 Print("WEB " + url);
@@ -180,37 +180,40 @@ namespace Host
             }
         }
 
-        /// <summary>The visible elements under root, as the screen shows them: a carousel shows its current item.</summary>
-        public static IEnumerable<Element> Descendants(Element root)
+        /// <summary>The visible elements under root, as the screen shows them (or all of them, hidden too): a
+        /// carousel shows its current item.</summary>
+        public static IEnumerable<Element> Descendants(Element root, bool hiddenToo = false)
         {
             var children = root is CarouselViewControl carousel
                 ? carousel.ItemsSource.Cast<Element>().Skip(carousel.Position).Take(1)
                 : ((IElementController)root).LogicalChildren;
-            foreach (var child in children.Where(c => !(c is VisualElement v) || v.IsVisible))
+            foreach (var child in children.Where(c => hiddenToo || !(c is VisualElement v) || v.IsVisible))
             {
                 yield return child;
-                foreach (var descendant in Descendants(child))
+                foreach (var descendant in Descendants(child, hiddenToo))
                     yield return descendant;
             }
         }
 
-        /// <summary>A tap on the visible text, image file or name given: on a button, it clicks; elsewhere the
-        /// nearest tap recognizer, on the element or around it, gets it.</summary>
-        public void Tap(string target) => Do(() =>
+        /// <summary>A tap on the text, image file or name given, once it shows: on a button, it clicks;
+        /// elsewhere the nearest tap recognizer, on the element or around it, gets it.</summary>
+        public void Tap(string target)
         {
-            var page = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Current;
-            var (element, view, _) = Descendants(page).SelectMany(Targets)
-                .First(candidate => candidate.text?.Trim() == target || candidate.element.StyleId == target);
-            if (element is Button button)
-                ((IButtonController)button).SendClicked();
-            else
+            var (element, view, _) = WaitFor(() => Descendants(PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Current).SelectMany(Targets)
+                .FirstOrDefault(candidate => candidate.text?.Trim() == target || candidate.element.StyleId == target));
+            Do(() =>
             {
-                var tap = (element as GestureElement)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                for (Element e = view; tap == null; e = e.Parent)
-                    tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                tap.SendTapped(view);
-            }
-        });
+                if (element is Button button)
+                    ((IButtonController)button).SendClicked();
+                else
+                {
+                    var tap = (element as GestureElement)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    for (Element e = view; tap == null; e = e.Parent)
+                        tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    tap.SendTapped(view);
+                }
+            });
+        }
 
         // A label with spans is tapped through its spans, which share its place on screen.
         static IEnumerable<(Element element, View view, string text)> Targets(Element e) =>
@@ -237,6 +240,9 @@ namespace Host
             else
                 ((IEntryController)Current.FindByName<Entry>(name)).SendCompleted();
         });
+
+        /// <summary>The first visible element of the page shown that matches.</summary>
+        public T Find<T>(Func<T, bool> match) where T : Element => Descendants(Current).OfType<T>().FirstOrDefault(match);
 
         /// <summary>The first visible list of the page shown.</summary>
         public ListView List => Descendants(Current).OfType<ListView>().FirstOrDefault();
