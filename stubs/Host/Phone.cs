@@ -181,12 +181,14 @@ namespace Host
         }
 
         /// <summary>The visible elements under root, as the screen shows them (or all of them, hidden too): a
-        /// carousel shows its current item.</summary>
+        /// carousel shows its current item, a list its header (its rows are items, not elements).</summary>
         public static IEnumerable<Element> Descendants(Element root, bool hiddenToo = false)
         {
             var children = root is CarouselViewControl carousel
                 ? carousel.ItemsSource.Cast<Element>().Skip(carousel.Position).Take(1)
-                : ((IElementController)root).LogicalChildren;
+                : root is ListView list && list.Header is View header
+                    ? new[] { header }
+                    : ((IElementController)root).LogicalChildren;
             foreach (var child in children.Where(c => hiddenToo || !(c is VisualElement v) || v.IsVisible))
             {
                 yield return child;

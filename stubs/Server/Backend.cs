@@ -36,7 +36,8 @@ public static class Backend
         JsonObject Post((JsonNode destination, JsonNode post) p)
         {
             var o = p.post.DeepClone().AsObject();
-            o["cat_title"] = o["destination_title"] = (string)p.destination["title"];
+            o["cat_title"] = (string)p.destination["title"];
+            o["destination_title"] = (string)p.destination["title"];
             o["location"] = (string)p.destination["location"];
             return o;
         }
