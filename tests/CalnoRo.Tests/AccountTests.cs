@@ -163,7 +163,7 @@ namespace CalnoRo.Tests
             Phone.Tap("hidepassword");
             Assert.True(Named<Entry>("pwd").IsPassword);
             Phone.Tap("Forgot Password?");
-            Assert.Equal("Forgot Password", WaitForPage<WebViewPage>().FindByName<Label>("header").Text);
+            Assert.Equal("Forgot Password", WebPageTitle());
             Assert.Contains("WEB https://www.app.accounts-portal.example/users/password/new", Phone.Printed);
             Phone.Tap("Back.png");
             Phone.Tap("New to RunCation? Signup");

@@ -47,6 +47,19 @@ namespace CalnoRo.Tests
             Phone.Start();
         }
 
+        /// <summary>Adds a favourite on the backend, as an earlier session on another phone would.</summary>
+        protected void Favour(long id, string email = "ann@example.com")
+        {
+            using var client = new System.Net.Http.HttpClient();
+            client.GetAsync($"{Server.Urls.First()}/admin/api/city/add_favorites/?user_email={System.Uri.EscapeDataString(email)}&post_id={id}&favorite_status=1").Result.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>The favourite button's state on the page shown.</summary>
+        protected string Favourite => Named<CalnoRo.Views.Templates.SingleDestinationItem>("favImg").DestintaionItemText;
+
+        /// <summary>The title of the web page that opens.</summary>
+        protected string WebPageTitle() => WaitForPage<CalnoRo.Views.WebViewPage>().FindByName<Label>("header").Text;
+
         protected TPage WaitForPage<TPage>() where TPage : Page => Phone.WaitFor(() => Phone.Current as TPage);
 
         protected void WaitForPrinted(string text) => Phone.WaitFor(() => Phone.Printed.Contains(text));

@@ -21,8 +21,6 @@ namespace CalnoRo.Tests
 
         CarouselViewControl Carousel => Named<CarouselViewControl>("carousel");
 
-        string Favourite => Named<SingleDestinationItem>("favImg").DestintaionItemText;
-
         SingleContentScreenPage OpenDestination(int index)
         {
             StartSignedIn();
@@ -116,11 +114,11 @@ namespace CalnoRo.Tests
             Phone.Tap("Share");
             WaitForPrinted("SHARE M.P RunCation: Old Fort");
             Phone.Tap("Book");
-            Assert.Equal("Book travel to Old Fort", WaitForPage<WebViewPage>().FindByName<Label>("header").Text);
+            Assert.Equal("Book travel to Old Fort", WebPageTitle());
             WaitForPrinted("WEB https://booking.example/old-fort");
             Phone.Tap("Back.png");
             Phone.Tap("ads_banner.png");
-            Assert.Equal("Promotion", WaitForPage<WebViewPage>().FindByName<Label>("header").Text);
+            Assert.Equal("Promotion", WebPageTitle());
             WaitForPrinted("WEB https://ads.example/old-fort-festival");
         }
 
@@ -164,7 +162,7 @@ namespace CalnoRo.Tests
             Phone.Tap("Share");
             WaitForPrinted("SHARE M.P RunCation: Old Fort Morning Run");
             Phone.Tap("Book");
-            Assert.Equal("Book travel to Old Fort", WaitForPage<WebViewPage>().FindByName<Label>("header").Text);
+            Assert.Equal("Book travel to Old Fort", WebPageTitle());
         }
 
         [Fact]
