@@ -2,15 +2,20 @@
 // page shown, alert, toast and share, and takes a finger's input, one line each:
 //   show | tap <text, image or name> | type <name> <text> | enter <name> | select <index>
 //   | swipe | refresh | back
-// It runs until the app quits or the input closes.
+// It runs until the app quits or the input closes. The Facebook sign-in answers with the user that
+// CALNORO_FACEBOOK_USER names as "id,first name,last name,email,picture" (email and picture may be
+// empty), and fails where it is not set.
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CarouselView.FormsPlugin.Abstractions;
 using Host;
 using Xamarin.Forms;
+using Xamarin.Forms.Social.Data;
 
 var phone = new Phone(args.Length > 0 ? args[0] : "http://127.0.0.1:5000");
+if (Environment.GetEnvironmentVariable("CALNORO_FACEBOOK_USER")?.Split(',') is { Length: 5 } facebook)
+    phone.FacebookUser = new FacebookUser(facebook[0], "", facebook[1], facebook[2], facebook[3] == "" ? null : facebook[3], facebook[4]);
 var input = Console.In;
 string line = null;
 var reading = Task.Run(input.ReadLine);

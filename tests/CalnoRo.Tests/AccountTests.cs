@@ -29,6 +29,16 @@ namespace CalnoRo.Tests
             Phone.Tap("Login");
         }
 
+        void SignUpAndLogOut()
+        {
+            Phone.Start();
+            SignUp("Ann", "ann@example.com", "secret1");
+            WaitForPage<NewDashboard>();
+            Phone.Tap("Profile");
+            Phone.Tap("Logout");
+            WaitForPage<StartPage>();
+        }
+
         [Fact]
         public void WelcomeScreenClearsPreferencesLogsOutAndOpensItsLinks()
         {
@@ -92,12 +102,7 @@ namespace CalnoRo.Tests
         [Fact]
         public void SignUpWithATakenEmailShowsTheServerMessage()
         {
-            Phone.Start();
-            SignUp("Ann", "ann@example.com", "secret1");
-            WaitForPage<NewDashboard>();
-            Phone.Tap("Profile");
-            Phone.Tap("Logout");
-            WaitForPage<StartPage>();
+            SignUpAndLogOut();
 
             SignUp("Bob", "ANN@example.com", "secret2");
 
@@ -110,12 +115,7 @@ namespace CalnoRo.Tests
         [Fact]
         public void LogInWithTheSignedUpAccountOpensDashboard()
         {
-            Phone.Start();
-            SignUp("Ann", "ann@example.com", "secret1");
-            WaitForPage<NewDashboard>();
-            Phone.Tap("Profile");
-            Phone.Tap("Logout");
-            WaitForPage<StartPage>();
+            SignUpAndLogOut();
 
             LogIn("ann@example.com", "secret1");
 
