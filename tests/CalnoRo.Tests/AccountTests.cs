@@ -184,7 +184,7 @@ namespace CalnoRo.Tests
             Phone.Tap("Profile");
             Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "Fay Book"));
             Assert.Null(Phone.Find<Label>(l => l.Text == Preferences.Get(AppConstants.KEY_EMAIL, null)));
-            Assert.Equal("https://media.example/fay.jpg", Phone.Find<Image>(i => i.Source is UriImageSource)?.Source is UriImageSource uri ? uri.Uri.ToString() : null);
+            Assert.Equal("https://media.example/fay.jpg", ((UriImageSource)Phone.Find<Image>(i => i.Source is UriImageSource).Source).Uri.ToString());
         }
 
         [Fact]
