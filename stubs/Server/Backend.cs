@@ -43,7 +43,8 @@ public static class Backend
         }
         IResult List(IEnumerable<JsonNode> results) => Results.Json(new JsonObject { ["status"] = 1, ["results"] = new JsonArray(results.ToArray()) });
         IResult Status(bool ok) => Results.Json(new { status = ok ? 1 : 0 }, statusCode: ok ? 200 : 404);
-        bool Known(long id) => destinations.Any(d => (long)d["id"] == id) || posts.Any(p => (long)p.post["id"] == id);
+        JsonNode FindDestination(long id) => destinations.FirstOrDefault(d => (long)d["id"] == id);
+        (JsonNode destination, JsonNode post) FindPost(long id) => posts.FirstOrDefault(p => (long)p.post["id"] == id);
 
         app.MapPost("/api/v1/profiles_create", (JsonObject body) =>
         {
@@ -81,7 +82,7 @@ public static class Backend
 
         city.MapGet("/get_category_posts", (long id) =>
         {
-            var destination = destinations.FirstOrDefault(d => (long)d["id"] == id);
+            var destination = FindDestination(id);
             return destination == null ? Status(false) : List(posts.Where(p => p.destination == destination).Select(Post));
         });
 
@@ -90,10 +91,10 @@ public static class Backend
             lock (state)
                 return List(favourites.Where(f => f.email == user_email).Select(f =>
                 {
-                    var destination = destinations.FirstOrDefault(d => (long)d["id"] == f.id);
+                    var destination = FindDestination(f.id);
                     if (destination == null)
                     {
-                        var post = Post(posts.First(p => (long)p.post["id"] == f.id));
+                        var post = Post(FindPost(f.id));
                         post["fav_type"] = "Post";
                         return post;
                     }
@@ -106,7 +107,7 @@ public static class Backend
 
         city.MapGet("/add_favorites", (string user_email, long post_id) =>
         {
-            if (!Known(post_id))
+            if (FindDestination(post_id) == null && FindPost(post_id).post == null)
                 return Status(false);
             lock (state)
                 if (!favourites.Contains((user_email, post_id)))
@@ -144,7 +145,7 @@ public static class Backend
             lock (state)
                 return List(runs.Where(r => r.email == user_email).OrderByDescending(r => r.at).Select(r =>
                 {
-                    var run = Post(posts.First(p => (long)p.post["id"] == r.id));
+                    var run = Post(FindPost(r.id));
                     run["date_time"] = r.at.ToString("yyyy-MM-dd HH:mm");
                     return run;
                 }));
@@ -152,7 +153,7 @@ public static class Backend
 
         city.MapGet("/add_completed_runs", (string user_email, long post_id) =>
         {
-            if (!posts.Any(p => (long)p.post["id"] == post_id))
+            if (FindPost(post_id).post == null)
                 return Status(false);
             lock (state)
                 runs.Add((user_email, post_id, DateTime.Now));
