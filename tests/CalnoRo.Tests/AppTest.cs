@@ -57,6 +57,13 @@ namespace CalnoRo.Tests
         /// <summary>The favourite button's state on the page shown.</summary>
         protected string Favourite => Named<CalnoRo.Views.Templates.SingleDestinationItem>("favImg").DestintaionItemText;
 
+        /// <summary>Taps the favourite button showing shown, and waits until it shows becomes.</summary>
+        protected void TapFavourite(string shown, string becomes)
+        {
+            Phone.Tap(shown);
+            Phone.WaitFor(() => Favourite == becomes);
+        }
+
         /// <summary>The title of the web page that opens.</summary>
         protected string WebPageTitle() => WaitForPage<CalnoRo.Views.WebViewPage>().FindByName<Label>("header").Text;
 

@@ -107,10 +107,8 @@ namespace CalnoRo.Tests
             OpenDestination(1);
             Phone.WaitFor(() => Items()?.Length == 4);
 
-            Phone.Tap("Favorite");
-            Phone.WaitFor(() => Favourite == "Favorited");
-            Phone.Tap("Favorited");
-            Phone.WaitFor(() => Favourite == "Favorite");
+            TapFavourite("Favorite", "Favorited");
+            TapFavourite("Favorited", "Favorite");
             Phone.Tap("Share");
             WaitForPrinted("SHARE M.P RunCation: Old Fort");
             Phone.Tap("Book");
@@ -153,8 +151,7 @@ namespace CalnoRo.Tests
             OpenPost(1, 0);
             Phone.WaitFor(() => Favourite == "Favorite");
 
-            Phone.Tap("Favorite");
-            Phone.WaitFor(() => Favourite == "Favorited");
+            TapFavourite("Favorite", "Favorited");
             Phone.Do(() => Carousel.Position = 1);
             Phone.WaitFor(() => Favourite == "Favorite");
             Phone.Do(() => Carousel.Position = 0);
@@ -169,12 +166,10 @@ namespace CalnoRo.Tests
         public void FavouritesAddedInTheCarouselsShowWithTheirCountAndOpen()
         {
             OpenPost(1, 0);
-            Phone.Tap("Favorite");
-            Phone.WaitFor(() => Favourite == "Favorited");
+            TapFavourite("Favorite", "Favorited");
             Phone.Tap("Back.png");
             WaitForPage<SingleContentScreenPage>();
-            Phone.Tap("Favorite");
-            Phone.WaitFor(() => Favourite == "Favorited");
+            TapFavourite("Favorite", "Favorited");
             Phone.Tap("Back.png");
             WaitForPage<NewDashboard>();
 
@@ -196,8 +191,7 @@ namespace CalnoRo.Tests
         {
             OpenDestination(0);
             Phone.WaitFor(() => Items()?.Length == 4);
-            Phone.Tap("Favorite");
-            Phone.WaitFor(() => Favourite == "Favorited");
+            TapFavourite("Favorite", "Favorited");
             var vm = new FavouritesVM();
             Task<bool> load = null;
 

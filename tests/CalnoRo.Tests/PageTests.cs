@@ -44,8 +44,7 @@ namespace CalnoRo.Tests
             Phone.WaitFor(() => Items()?.Length == 4);
             Assert.Contains("POPUP RCLoader", Phone.Printed);
             Assert.Equal("Favorited", Favourite);
-            Phone.Tap("Favorited");
-            Phone.WaitFor(() => Favourite == "Favorite");
+            TapFavourite("Favorited", "Favorite");
             Phone.Tap("Share");
             WaitForPrinted("SHARE M.P RunCation: Old Fort");
             Phone.Tap("Book");
@@ -77,8 +76,7 @@ namespace CalnoRo.Tests
             Assert.Equal("About treasure hunt", Named<Label>("aboutLbl").Text);
             Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "Treasure hunt"));
             Phone.WaitFor(() => Favourite == "Favorited");
-            Phone.Tap("Favorited");
-            Phone.WaitFor(() => Favourite == "Favorite");
+            TapFavourite("Favorited", "Favorite");
             Phone.Tap("Share");
             WaitForPrinted("SHARE E.R RunCation: Old Fort Treasure Hunt");
             Phone.Tap("Book");
