@@ -61,6 +61,7 @@ namespace CalnoRo.ViewModels
                             // AboutItem is replaced only after every field is copied, so a failure
                             // part-way never leaves a half-filled model bound.
                             AboutItem = about;
+                            return true;
                         }
                     }
                 }

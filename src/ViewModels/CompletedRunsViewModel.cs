@@ -25,8 +25,7 @@ namespace CalnoRo.ViewModels
             }
         }
         /// <summary>
-        /// Returns false only when updating the collection throws; a failed request still returns
-        /// true.
+        /// Returns false when the request, parsing or updating the collection throws.
         /// </summary>
         public async Task<bool> GetCompletedRuns()
         {
@@ -145,14 +144,14 @@ namespace CalnoRo.ViewModels
             }
             catch (Exception ex)
             {
-                // Any exception here is logged and swallowed, so the outer catch in
-                // GetCompletedRuns only sees errors from ReplaceRange.
+                // Logged and thrown on, so the outer catch in GetCompletedRuns reports the failure
+                // and the displayed runs stay.
                 RLog.RLogError("DEV-->", ex.Message);
+                throw;
             }
 
-            // Always returns a list, never null: empty when the request, status check or parsing
-            // fails, so the caller's null check never skips and a failure clears the displayed
-            // runs.
+            // Always returns a list, never null: empty when the status check fails, so the
+            // caller's null check never skips.
             return updatedList;
         }
     }

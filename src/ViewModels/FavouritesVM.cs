@@ -37,8 +37,8 @@ namespace CalnoRo.ViewModels
             {
                 var tmp = await GetFavouritesList();
 
-                // A failed fetch also yields an empty list rather than null, so this check never
-                // skips; the shown list is replaced with nothing whenever loading fails.
+                // A failed fetch throws rather than yielding a list, so the shown list is replaced
+                // only by one that loaded.
                 if (tmp != null)
                     Favourites.ReplaceRange(tmp);
             }
@@ -48,14 +48,12 @@ namespace CalnoRo.ViewModels
                 return false;
             }
 
-            // True only means nothing threw here; GetFavouritesList swallows its own errors, so a
-            // network or parse failure still reports success.
+            // A network or parse failure in GetFavouritesList throws and returns false above.
             return true;
         }
 
         /// <summary>
-        /// Never returns null and never throws to the caller; any exception ends the loop and
-        /// returns whatever was collected so far, possibly a partial list.
+        /// Never returns null; any exception ends the loop and is thrown on to the caller.
         /// </summary>
         private async Task<List<Favourite>> GetFavouritesList()
         {
@@ -134,7 +132,7 @@ namespace CalnoRo.ViewModels
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
 
             return res;
         }

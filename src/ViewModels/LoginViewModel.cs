@@ -36,8 +36,8 @@ namespace CalnoRo.ViewModels
 
                     var response = await client.PostAsync(url, new StringContent(jsonString, Encoding.UTF8, "application/json"));
 
-                    // Only a 200 response is parsed; any other status falls through to false
-                    // without touching the settings.
+                    // Only a 200 response is parsed; any other status, or a body whose success is
+                    // false, falls through to false without touching the settings.
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         var resultTask = await response.Content.ReadAsStringAsync();
@@ -45,7 +45,7 @@ namespace CalnoRo.ViewModels
                         // Parse success response
                         LoginReponse loginResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginReponse>(resultTask);
 
-                        if (loginResponse != null)
+                        if (loginResponse != null && loginResponse.success)
                         {
                             // Clearing every stored setting first means nothing from an earlier
                             // account survives this sign-in.
@@ -58,8 +58,7 @@ namespace CalnoRo.ViewModels
                             // from a previous user.
                             Preferences.Set(AppConstants.KEY_PROFILE_PIC, null);
 
-                            // Settings are saved even when success is false, so the result comes
-                            // from the body, not only the status code.
+                            // The result comes from the body, not only the status code.
                             return loginResponse.success;
                         }
                     }

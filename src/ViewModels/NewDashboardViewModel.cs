@@ -120,17 +120,16 @@ namespace CalnoRo.ViewModels
         }
 
         /// <summary>
-        /// Returns false only when replacing the collection throws. Download and parse errors are
-        /// caught inside GetFavouritesList, so they still return true.
+        /// Returns false when the download, parsing or replacing the collection throws; the
+        /// favourites shown before then stay.
         /// </summary>
         public async Task<bool> GetFavourites()
         {
             try
             {
                 var source = await GetFavouritesList();
-                // GetFavouritesList never returns null, so a failed download replaces the
-                // favourites with an empty list and clears them. Destinations behave differently
-                // and keep their old contents.
+                // GetFavouritesList never returns null, and a failed download throws, so the
+                // favourites are replaced only by a list that loaded.
                 if (source != null)
                 {
                     Favourites.ReplaceRange(source);
@@ -145,8 +144,8 @@ namespace CalnoRo.ViewModels
             return true;
         }
         /// <summary>
-        /// Builds one Favourite per result entry for the stored email. Errors are logged and leave
-        /// an empty or partial list.
+        /// Builds one Favourite per result entry for the stored email. Errors are logged and thrown
+        /// on to GetFavourites.
         /// </summary>
         private async Task<List<Favourite>> GetFavouritesList()
         {
@@ -263,6 +262,7 @@ namespace CalnoRo.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
             return res;
         }

@@ -53,16 +53,15 @@ namespace CalnoRo.ViewModels
                 var result = await GetNotificationsAsync();
                 if (result != null)
                 {
-                    // Only a non-null result replaces the list. An empty result still clears it,
-                    // because the inner method returns an empty list on any failure.
+                    // Only a non-null result replaces the list. A failed request throws from the
+                    // inner method, so the list shown stays.
                     Notifications.ReplaceRange(result);
                 }
             }
             catch (Exception ex)
             {
                 RLog.RLogError(ex.StackTrace, ex.Message);
-                // False is returned only when an exception reaches this level. A failed request
-                // inside the inner method still yields true with an emptied list.
+                // A failed request or parse inside the inner method reaches this level too.
                 return false;
             }
             return true;
@@ -120,9 +119,9 @@ namespace CalnoRo.ViewModels
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed here, and whatever items were added before the
-                // failure are still returned.
+                // Errors are logged here and thrown on to GetNotifications.
                 RLog.RLogError(ex.StackTrace, ex.Message);
+                throw;
             }
             return updatedList;
         }

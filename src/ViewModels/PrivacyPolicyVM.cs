@@ -66,6 +66,7 @@ namespace CalnoRo.ViewModels
                             policy.Content = new Regex("<p>|</p>")
                                                                  .Replace(privacy.content.ToString(), "", 2);
                             PrivacyPolicy = policy;
+                            return true;
                         }
                     }
                 }
@@ -74,8 +75,7 @@ namespace CalnoRo.ViewModels
             {
                 RLog.RLogError(ex.StackTrace, ex.Message);
             }
-            // False is returned even after a successful load, so callers must check PrivacyPolicy
-            // rather than the return value.
+            // False is returned only when PrivacyPolicy was not replaced.
             return false;
         }
 

@@ -159,6 +159,7 @@ namespace CalnoRo.ViewModels
             var posts = new List<SingleDestinationModel>()
             {
             };
+            ItemAdded = false;
             try
             {
 
@@ -190,9 +191,8 @@ namespace CalnoRo.ViewModels
                             var json = JsonConvert.DeserializeObject<dynamic>(favres.Content.ReadAsStringAsync().Result);
                             if (json.status == 1)
                             {
-                                // ItemAdded is only ever set to true here, never reset, so a true
-                                // from an earlier load stays through later loads on the same
-                                // instance.
+                                // Each load starts ItemAdded at false, so it tells only this load's
+                                // answer.
                                 ItemAdded = true;
                             }
                         }

@@ -38,6 +38,7 @@ namespace CalnoRo.ViewModels
                                 content = responseContent.results[0].content,
                                 Content = new Regex("<p>|</p>").Replace(responseContent.results[0].content.ToString(), "", 2)
                             };
+                            return true;
                         }
                     }
                 }
@@ -46,7 +47,7 @@ namespace CalnoRo.ViewModels
             {
                 RLog.RLogError(e.StackTrace, e.Message);
             }
-            // Every path returns false, whether or not the model was replaced.
+            // Every path that does not replace the model returns false.
             return false;
         }
     }

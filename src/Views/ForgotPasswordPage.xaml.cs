@@ -39,8 +39,7 @@ namespace CalnoRo.Views
                     {
                         await Navigation.PushPopupAsync(new RCLoader());
                         // If the binding context is not a ForgotPasswordViewModel, this awaits a
-                        // null task, which throws; the empty catch below swallows it and the tap
-                        // does nothing visible.
+                        // null task, which throws; the catch below closes the loader and alerts.
                         var res = await (BindingContext as ForgotPasswordViewModel)?.ResetPasswordAsync(email.Text);
                         // Closes the loader pushed above, only when a popup is still on the stack.
                         if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
@@ -71,6 +70,11 @@ namespace CalnoRo.Views
             }
             catch (Exception)
             {
+                if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    await Navigation.PopAllPopupAsync();
+                }
+                await DisplayAlert(null, "Something went wrong please try again.", "OK");
             }
         }
 

@@ -145,6 +145,9 @@ namespace CalnoRo.Views
             }
             catch (Exception error)
             {
+                // A failure after the loader was pushed closes it before the message shows.
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await Navigation.PopAllPopupAsync(true);
                 await DisplayAlert("Error", error.Message, "OK");
             }
         }

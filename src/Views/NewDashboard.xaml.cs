@@ -135,12 +135,13 @@ namespace CalnoRo.Views
 
 
 
+            bool favouritesLoaded = false;
             try
             {
                 // Any exception while loading favourites is swallowed. The finally block still
                 // runs, so the loader is always hidden and the favourites section always ends in a
-                // consistent state.
-                await DashboardViewModel?.GetFavourites();
+                // consistent state; a failed load says so where the empty message shows.
+                favouritesLoaded = await DashboardViewModel?.GetFavourites();
             }
 
 
@@ -151,6 +152,7 @@ namespace CalnoRo.Views
             {
                 loader.IsVisible = false;
                 badgeCount.IsVisible = true;
+                noFavs.Text = favouritesLoaded ? "You have not added favorites yet." : "Unable to load favorites try again...";
                 // A null favourites list is treated the same as an empty one: the list is hidden,
                 // the empty-state view is shown and the count reads "0".
                 if (DashboardViewModel?.Favourites != null)
@@ -267,14 +269,16 @@ namespace CalnoRo.Views
                     listView.ItemsSource = DestinationsSource;
                     content.IsVisible = true;
                 }
-
-                // EndRefresh stops the pull-to-refresh spinner.
-                listView.EndRefresh();
             }
             catch (Exception ex)
             {
 
                 RLog.RLogError(ex.StackTrace, ex.Message);
+            }
+            finally
+            {
+                // EndRefresh stops the pull-to-refresh spinner, after an error too.
+                listView.EndRefresh();
             }
         }
 

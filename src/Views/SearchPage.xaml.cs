@@ -57,6 +57,8 @@ namespace CalnoRo.Views
                 }
                 else
                 {
+                    // Earlier results go, so the finally below shows the empty label.
+                    vm.SearchResults.Clear();
                     cv.Content = emptyLabel;
                     await DisplayAlert(null, "Please enter minimum 3 characters for results!", AppConstants.OKBtn);
                 }

@@ -255,7 +255,13 @@ namespace CalnoRo.Views
                             nameErr.IsVisible = false;
                     }
                 }
-                catch (Exception err) { await DisplayAlert("Error", err.Message, "OK"); }
+                catch (Exception err)
+                {
+                    // A failure after the loader was pushed closes it before the message shows.
+                    if (PopupNavigation.Instance.PopupStack.Count > 0)
+                        await Navigation.PopAllPopupAsync(true);
+                    await DisplayAlert("Error", err.Message, "OK");
+                }
             }
             
         }

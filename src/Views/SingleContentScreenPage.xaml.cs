@@ -58,7 +58,8 @@ namespace CalnoRo.Views
                 CarouselItemSourceInit();
 
                 // The position is set before the handler is attached, so this first assignment is
-                // not passed to Carousel_PositionSelected.
+                // not passed to Carousel_PositionSelected; the carousel raises PositionSelected for
+                // it once it is on screen.
                 carousel.Position = index;
                 carousel.PositionSelected += Carousel_PositionSelected;
 
@@ -112,19 +113,24 @@ namespace CalnoRo.Views
                     var fav = await vm?.GetFavorite(email, item.ItemId);
                     item.IsFavourited = fav;
 
-                    if (fav == true)
+                    // After a swipe the button belongs to the item now shown, whose own lookup
+                    // sets it.
+                    if (item.Model == model)
                     {
-                        favImg.DestintaionItemImage = "ItemAdded.png";
-                        favImg.DestintaionItemText = "Favorited";
-                    }
-                    else
-                    {
-                        favImg.DestintaionItemImage = "favourites_inactive.png";
-                        favImg.DestintaionItemText = "Favorite";
-                    }
+                        if (fav == true)
+                        {
+                            favImg.DestintaionItemImage = "ItemAdded.png";
+                            favImg.DestintaionItemText = "Favorited";
+                        }
+                        else
+                        {
+                            favImg.DestintaionItemImage = "favourites_inactive.png";
+                            favImg.DestintaionItemText = "Favorite";
+                        }
 
-                    favLoader.IsRunning = false;
-                    favImg.IsVisible = true;
+                        favLoader.IsRunning = false;
+                        favImg.IsVisible = true;
+                    }
 
                     // Details are fetched again on every swipe and replace the item's list instead
                     // of adding to it.
@@ -140,6 +146,8 @@ namespace CalnoRo.Views
                     // A failure marks the item as not loaded so its details are not treated as
                     // current.
                     item.IsLoaded = false;
+                    favLoader.IsRunning = false;
+                    favImg.IsVisible = true;
 
                     RLog.RLogError(exc.StackTrace, exc.Message);
                 }
@@ -251,12 +259,12 @@ namespace CalnoRo.Views
                 }
 
             }
-            // Every carousel item with the same id gets the result of the last call.
+            // Every carousel item with the same id gets the state the button shows after the call.
             foreach (var data in source)
             {
                 if (data.ItemId == model.id)
                 {
-                    data.IsFavourited = status;
+                    data.IsFavourited = favImg.DestintaionItemText == "Favorited";
                 }
             }
 

@@ -26,8 +26,8 @@ namespace CalnoRo.Views
         string ScreenType;
         /// <summary>
         /// Fills the page from item. The type-specific rows and the action button label come from
-        /// item.type. If any step throws, the page shows the message and pops itself, so the page
-        /// is expected to be pushed modally.
+        /// item.type. If any step throws, the page shows the message and pops itself once it is
+        /// shown, so the page is expected to be pushed modally.
         /// </summary>
         public SingleDestinationDetailPage(SingleDestinationModel item, string pageTitle, string ScreenType)
         {
@@ -119,7 +119,7 @@ namespace CalnoRo.Views
             catch (Exception e)
             {
                 DisplayAlert(null, e.Message, "OK");
-                Navigation.PopModalAsync();
+                Appearing += (sender, args) => Navigation.PopModalAsync();
             }
         }
             /// <summary>
@@ -159,7 +159,7 @@ namespace CalnoRo.Views
                     // The flag keeps the favourite fetch to the first appearance only.
                     if (!isLoaded)
                     {
-                        Device.BeginInvokeOnMainThread(() => cv.Content = indicator);
+                        cv.Content = indicator;
                         string email = Xamarin.Essentials.Preferences.Get(AppConstants.KEY_EMAIL, null);
                         if (!string.IsNullOrEmpty(email))
                         {
@@ -251,12 +251,14 @@ namespace CalnoRo.Views
                             string huntId = item_.treasure_hunt_id;
                             string userId = item_.user_id;
                             string cityId = item_.city_id;
-                            // The segments are joined without encoding, and the order is fixed.
+                            // The order is fixed, and the user name is encoded as one segment.
                             // With base "B" and values p, t, e, u, n, c, h, the result is
                             // B/p/t/e/u/n/c/h. A missing email or user name from Preferences
                             // leaves an empty segment, as in B/p/t//u/n/c/h.
-                            gameUrl = gameUrl + "/" + partnerId + "/" + partnerToken + "/" + email + "/" + userId + "/" + userName + "/" + cityId + "/" + huntId;
-                            Analytics.TrackEvent("Explore/Play Clicked", new Dictionary<string, string> { { "Play", gameUrl ?? "" } });
+                            gameUrl = gameUrl + "/" + partnerId + "/" + partnerToken + "/" + email + "/" + userId + "/" + Uri.EscapeDataString(userName) + "/" + cityId + "/" + huntId;
+                            // Only the game's base address is tracked: the rest carries the partner
+                            // token and the user's email and name.
+                            Analytics.TrackEvent("Explore/Play Clicked", new Dictionary<string, string> { { "Play", item_.base_url ?? "" } });
                             await Navigation.PushModalAsync(new WebviewGamifyi(item_.title, gameUrl, item_.id, type, true), false);
                             break;
                         case "read":

@@ -68,8 +68,7 @@ namespace CalnoRo.Views
 
 
                 // Description fallback order is description, then description_of_game, then
-                // description_view. If all three are empty, decriptionStr keeps the text from the
-                // previously shown item.
+                // description_view. If all three are empty, decriptionStr is empty.
                 if (model != null && !string.IsNullOrEmpty(model.description))
                 {
                     decriptionStr = model.description;
@@ -82,27 +81,34 @@ namespace CalnoRo.Views
                 {
                     decriptionStr = model.description_view;
                 }
+                else
+                {
+                    decriptionStr = "";
+                }
 
                 // The loader and the favourite button share one grid cell, so they are toggled
                 // together and only one of them shows at a time.
                 favLoader.IsRunning = true; favImg.IsVisible = false;
 
                 // The lookup uses the stored email, which may be null when nobody is signed in.
-                // Its result is applied to whichever item started the call, so a fast swipe can
-                // let an earlier lookup finish after a later one.
+                // A fast swipe can let an earlier lookup finish after a later one, so the shared
+                // button and loader are set only while the item that started the call is shown.
                 var isFavourite = await vm?.GetFavorite(Preferences.Get(AppConstants.KEY_EMAIL, null), view.ItemId);
 
-                favLoader.IsRunning = false; favImg.IsVisible = true;
+                if (view.Model == model)
+                {
+                    favLoader.IsRunning = false; favImg.IsVisible = true;
 
-                if (isFavourite)
-                {
-                    favImg.DestintaionItemImage = "ItemAdded.png";
-                    favImg.DestintaionItemText = "Favorited";
-                }
-                else
-                {
-                    favImg.DestintaionItemImage = "favourites_inactive.png";
-                    favImg.DestintaionItemText = "Favorite";
+                    if (isFavourite)
+                    {
+                        favImg.DestintaionItemImage = "ItemAdded.png";
+                        favImg.DestintaionItemText = "Favorited";
+                    }
+                    else
+                    {
+                        favImg.DestintaionItemImage = "favourites_inactive.png";
+                        favImg.DestintaionItemText = "Favorite";
+                    }
                 }
 
                 view.IsLoaded = true;

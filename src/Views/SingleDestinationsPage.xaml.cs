@@ -64,6 +64,12 @@ namespace CalnoRo.Views
                     await Navigation.PushPopupAsync(new RCLoader());
                     await vm?.GetSingleDestinationsListAsync(vm.Model.id);
                     isLoaded = true;
+                    // The button starts as favourited; the load tells whether the destination is one.
+                    if (!vm.ItemAdded)
+                    {
+                        favImg.DestintaionItemImage = "favourites_inactive.png";
+                        favImg.DestintaionItemText = "Favorite";
+                    }
 
                     if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                         await Navigation.PopAllPopupAsync();
@@ -73,6 +79,9 @@ namespace CalnoRo.Views
             {
                 Console.WriteLine(ex);
                 RLog.RLogError(ex.StackTrace,ex.Message);
+                // The loader pushed above is closed after a failed load too.
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await Navigation.PopAllPopupAsync();
             }
 
             favImg.GestureRecognizers.Add(new TapGestureRecognizer

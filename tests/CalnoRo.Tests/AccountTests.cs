@@ -1,5 +1,8 @@
+using System.Linq;
 using CalnoRo.Helpers;
 using CalnoRo.Views;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Social.Data;
@@ -110,6 +113,7 @@ namespace CalnoRo.Tests
             Assert.IsType<SignUpPage>(Phone.Current);
             Phone.Back();
             WaitForPage<StartPage>();
+            Assert.False(Phone.HasQuit);
         }
 
         [Fact]
@@ -134,6 +138,22 @@ namespace CalnoRo.Tests
             WaitForPrinted("ALERT Error Incorrect email or password. Please try again.");
             Assert.IsType<LoginPage>(Phone.Current);
             Assert.Null(Preferences.Get(AppConstants.KEY_EMAIL, null));
+        }
+
+        [Fact]
+        public void LogInAnsweredWithoutSuccessKeepsTheSettings()
+        {
+            using var refusing = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            refusing.MapPost("/api/v1/sign_in", () => Results.Json(new { success = false }));
+            refusing.StartAsync().GetAwaiter().GetResult();
+            Phone.Start();
+            Phone.WaitFor(() => Preferences.Get(AppConstants.ExploreDataLoad, null));
+            AppConstants.ServerUrl = refusing.Urls.First();
+
+            LogIn("ann@example.com", "secret1");
+
+            WaitForPrinted("ALERT Error Incorrect email or password. Please try again.");
+            Assert.NotNull(Preferences.Get(AppConstants.ExploreDataLoad, null));
         }
 
         [Fact]

@@ -47,12 +47,15 @@ namespace CalnoRo.Tests
             Phone.Start();
         }
 
-        /// <summary>Adds a favourite on the backend, as an earlier session on another phone would.</summary>
-        protected void Favour(long id, string email = "ann@example.com")
+        /// <summary>Adds a favourite on the backend, or deletes it, as an earlier session on another phone would.</summary>
+        protected void Favour(long id, string email = "ann@example.com", bool add = true)
         {
             using var client = new System.Net.Http.HttpClient();
-            client.GetAsync($"{Server.Urls.First()}/admin/api/city/add_favorites/?user_email={System.Uri.EscapeDataString(email)}&post_id={id}&favorite_status=1").Result.EnsureSuccessStatusCode();
+            client.GetAsync($"{Server.Urls.First()}/admin/api/city/{(add ? "add" : "delete")}_favorites/?user_email={System.Uri.EscapeDataString(email)}&post_id={id}&favorite_status=1").Result.EnsureSuccessStatusCode();
         }
+
+        /// <summary>Points the app at a port where no backend listens.</summary>
+        protected static void LoseTheBackend() => AppConstants.ServerUrl = "http://127.0.0.1:9";
 
         /// <summary>The favourite button's state on the page shown.</summary>
         protected string Favourite => Named<CalnoRo.Views.Templates.SingleDestinationItem>("favImg").DestintaionItemText;

@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Threading.Tasks;
 using CalnoRo.Helpers;
 using CalnoRo.Models;
+using CalnoRo.ViewModels;
 using CalnoRo.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -19,9 +21,6 @@ namespace CalnoRo.Tests
             WaitForPage<AboutPage>();
         }
 
-        /// <summary>Points the app at a port where no backend listens.</summary>
-        static void LoseTheBackend() => AppConstants.ServerUrl = "http://127.0.0.1:9";
-
         [Fact]
         public void NotificationsListTheNewestPostsFirst()
         {
@@ -36,14 +35,14 @@ namespace CalnoRo.Tests
         }
 
         [Fact]
-        public void NotificationsWithoutAnAnswerSayThereAreNone()
+        public void NotificationsWithoutAnAnswerSayTheyCannotLoad()
         {
             StartSignedIn();
             LoseTheBackend();
 
             Phone.Tap("Notifications.png");
 
-            Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "You have no Notifications."));
+            Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "Unable to load notifications try again..."));
         }
 
         [Fact]
@@ -60,6 +59,18 @@ namespace CalnoRo.Tests
             Phone.Tap("Completed Runs");
             WaitForPage<CompletedRunsPage>();
             Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "You have not completed any runs yet."));
+        }
+
+        [Fact]
+        public void CompletedRunsWithoutAnAnswerToastThatTheyCannotLoad()
+        {
+            StartSignedIn();
+            Phone.Tap("Profile");
+            LoseTheBackend();
+
+            Phone.Tap("Completed Runs");
+
+            WaitForPrinted("TOAST Unable to load Completed Runs.");
         }
 
         [Fact]
@@ -95,6 +106,18 @@ namespace CalnoRo.Tests
             Phone.Tap("Back.png");
             Phone.Tap("Terms of Use");
             WaitForPage<TermsAndConditionsPage>();
+        }
+
+        [Fact]
+        public void AboutAndTermsLoadersReportTheirSuccess()
+        {
+            Task<bool> about = null, terms = null;
+
+            Phone.Do(() => (about, terms) = (new AboutViewModel().GetAboutWelmeDor(), new TermsAndConditionsVM().GetTermsAndConditions()));
+
+            Phone.WaitFor(() => about.IsCompleted && terms.IsCompleted);
+            Assert.True(about.Result);
+            Assert.True(terms.Result);
         }
 
         [Fact]

@@ -132,6 +132,7 @@ namespace CalnoRo.Tests
             Phone.Tap("Explore");
             WaitForPage<WebviewGamifyi>();
             WaitForPrinted("WEB https://game.example/hunt/p1/t1/ann@example.com/u1/Ann/2/h2");
+            Assert.Contains("EVENT Explore/Play Clicked: [Play, https://game.example/hunt]", Phone.Printed);
             Phone.Tap("Back.png");
             Phone.Do(() => Carousel.Position = 3);
             Phone.Tap("See");
@@ -199,6 +200,22 @@ namespace CalnoRo.Tests
 
             Phone.WaitFor(() => load.IsCompleted);
             Assert.Equal("Lakeshore", vm.Favourites.Single().name);
+            LoseTheBackend();
+            Phone.Do(() => load = vm.GetFavourites());
+            Phone.WaitFor(() => load.IsCompleted);
+            Assert.False(load.Result);
+            Assert.Equal("Lakeshore", vm.Favourites.Single().name);
+        }
+
+        [Fact]
+        public void FavouritesWithoutAnAnswerSayTheyCannotLoad()
+        {
+            LoseTheBackend();
+            StartSignedIn();
+
+            Phone.Tap("Favorites");
+
+            Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "Unable to load favorites try again..."));
         }
     }
 }

@@ -56,6 +56,21 @@ namespace CalnoRo.Tests
         }
 
         [Fact]
+        public void DestinationPageNoLongerAFavouriteShowsFavorite()
+        {
+            Favour(2);
+            StartSignedIn();
+            Phone.Tap("Favorites");
+            Phone.WaitFor(() => Items()?.Length == 1);
+            Favour(2, add: false);
+
+            Phone.Select(0);
+
+            WaitForPage<SingleDestinationsPage>();
+            Phone.WaitFor(() => Favourite == "Favorite");
+        }
+
+        [Fact]
         public void DestinationPageWithoutBookingLinkAlerts()
         {
             OpenFavouriteDestination(3);
@@ -86,6 +101,30 @@ namespace CalnoRo.Tests
             Phone.Tap("Explore");
             WaitForPage<WebviewGamifyi>();
             WaitForPrinted("WEB https://game.example/hunt/p1/t1/ann@example.com/u1/Ann/2/h2");
+            Assert.Contains("EVENT Explore/Play Clicked: [Play, https://game.example/hunt]", Phone.Printed);
+        }
+
+        [Fact]
+        public void PostPageWithoutAStoredEmailShowsItsBody()
+        {
+            Phone.Start();
+
+            Phone.Do(() => Phone.Current.Navigation.PushModalAsync(new SingleDestinationDetailPage(new SingleDestinationModel { id = 101, title = "Lakeshore Morning Run", type = "run" }, "Lakeshore", "Search")));
+
+            Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "About run route"));
+        }
+
+        [Fact]
+        public void PostPageForAnItemWithoutTypeAlertsAndClosesItself()
+        {
+            StartSignedIn();
+            Phone.Tap("Search.png");
+            WaitForPage<SearchPage>();
+
+            Phone.Do(() => Phone.Current.Navigation.PushModalAsync(new SingleDestinationDetailPage(new SingleDestinationModel { id = 101, title = "Untyped" }, "Untyped", "Search")));
+
+            WaitForPrinted("ALERT  Object reference not set");
+            WaitForPage<SearchPage>();
         }
 
         [Fact]

@@ -133,10 +133,10 @@ namespace CalnoRo.Views.Templates
                                 userID = Model.user_id;
                                 cityID = Model.city_id;
 
-                                url = base_url + "/" + partnerID + "/" + partnerToken + "/" + email + "/" + userID + "/" + username + "/" + cityID + "/" + treasureHuntID;
+                                url = base_url + "/" + partnerID + "/" + partnerToken + "/" + email + "/" + userID + "/" + Uri.EscapeDataString(username) + "/" + cityID + "/" + treasureHuntID;
 
-                                //Submit Analytics details
-                                Analytics.TrackEvent("Explore/Play Clicked", new Dictionary<string, string> { { "Play", url ?? "" } });
+                                //Submit Analytics details: the base address only, without the token and the user's email and name
+                                Analytics.TrackEvent("Explore/Play Clicked", new Dictionary<string, string> { { "Play", base_url ?? "" } });
                                 await Navigation.PushModalAsync(new WebviewGamifyi(Model.title, url, Model.id, type, true), false);
                             }
                             break;
