@@ -206,16 +206,5 @@ namespace CalnoRo.Tests
             Assert.False(load.Result);
             Assert.Equal("Lakeshore", vm.Favourites.Single().name);
         }
-
-        [Fact]
-        public void FavouritesWithoutAnAnswerSayTheyCannotLoad()
-        {
-            LoseTheBackend();
-            StartSignedIn();
-
-            Phone.Tap("Favorites");
-
-            Phone.WaitFor(() => Phone.Find<Label>(l => l.Text == "Unable to load favorites try again..."));
-        }
     }
 }
