@@ -76,8 +76,7 @@ namespace CalnoRo.Views
                 }
                 else
                 {
-                    ObservableRangeCollection<DestinationModel> _destinationsSource = await DashboardViewModel.GetDestinationsListAsync();
-                    DestinationsSource = _destinationsSource;
+                    DestinationsSource = await DashboardViewModel.GetDestinationsListAsync();
                     listView.ItemsSource = DestinationsSource;
                 }
                 isLoaded = true;
@@ -210,7 +209,6 @@ namespace CalnoRo.Views
                 if (customListView.SelectedItem is DestinationModel item)
                 {
                     Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Single Destination Page" } });
-                    _ = item.booking;
                     // The detail page receives the whole list plus item.Index. This relies on
                     // Index identifying the item within DestinationsSource.
                     Navigation.PushModalAsync(new SingleContentScreenPage(DestinationsSource, item.Index), false);
@@ -306,10 +304,10 @@ namespace CalnoRo.Views
                     // All other types are mapped to a content model and open the detail page.
                     if (item.fav_type.Contains("Destination"))
                     {
-                        var currentComponent = item.booking;
+                        var booking = item.booking;
                         DestinationModel destination = GetDestinationModel(item);
                         Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Favourites Single Destination Page" } });
-                        Navigation.PushModalAsync(new SingleDestinationsPage(destination, currentComponent));
+                        Navigation.PushModalAsync(new SingleDestinationsPage(destination, booking));
                     }
                     else
                     {
@@ -418,9 +416,9 @@ namespace CalnoRo.Views
             favouritesLayoutID.IsVisible = false;
             profileLayoutID.IsVisible = false;
 
-            exploreLabelID.TextColor = Color.FromHex("#2F80ED");
-            favourtiesLabelID.TextColor = Color.FromHex("#333333");
-            profileLabelID.TextColor = Color.FromHex("#333333");
+            exploreLabelID.TextColor = AccentColor;
+            favourtiesLabelID.TextColor = DarkTextColor;
+            profileLabelID.TextColor = DarkTextColor;
 
             Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Explore Page" } });
         }
@@ -435,9 +433,9 @@ namespace CalnoRo.Views
             profileLayoutID.IsVisible = false;
 
 
-            exploreLabelID.TextColor = Color.FromHex("#333333");
-            favourtiesLabelID.TextColor = Color.FromHex("#2F80ED");
-            profileLabelID.TextColor = Color.FromHex("#333333");
+            exploreLabelID.TextColor = DarkTextColor;
+            favourtiesLabelID.TextColor = AccentColor;
+            profileLabelID.TextColor = DarkTextColor;
 
             Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Favourites Page" } });
         }
@@ -452,9 +450,9 @@ namespace CalnoRo.Views
             profileLayoutID.IsVisible = true;
 
 
-            exploreLabelID.TextColor = Color.FromHex("#333333");
-            favourtiesLabelID.TextColor = Color.FromHex("#333333");
-            profileLabelID.TextColor = Color.FromHex("#2F80ED");
+            exploreLabelID.TextColor = DarkTextColor;
+            favourtiesLabelID.TextColor = DarkTextColor;
+            profileLabelID.TextColor = AccentColor;
 
             Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string> { { "Pages", "Profile Page" } });
         }

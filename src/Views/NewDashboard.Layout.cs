@@ -9,6 +9,16 @@ namespace CalnoRo.Views
 {
     public partial class NewDashboard : ContentPage
     {
+        // The controls that InitializeComponent builds and the handlers use.
+        ListView listView, favLv;
+        StackLayout content, indicator, loader, originalContent, ProfilePicFrameID;
+        Label loadingTitle, title, noFavs, favourtiesCountLabelID, uName, uEmail;
+        ContentView exploreLayoutID, favouritesLayoutID, profileLayoutID;
+        Image exploreImageID, favourtiesImageID, profileImageID;
+        Label exploreLabelID, favourtiesLabelID, profileLabelID;
+        Grid badgeCount;
+        CircleImage ProfilePicIVID;
+
         /// <summary>
         /// The accent colour is shared by the active tab label, spinners, loading text and the
         /// empty-favourites message.
@@ -169,7 +179,7 @@ namespace CalnoRo.Views
                 IsPullToRefreshEnabled = true,
                 SeparatorVisibility = SeparatorVisibility.None,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(new DestinationsItemTemplateLoader { root = this }.LoadDataTemplate)
+                ItemTemplate = new DataTemplate(CreateDestinationCell)
             };
             listView.ItemSelected += ListView_ItemSelected;
             // ItemsView<Cell>.ItemsSourceProperty is the same bindable property ListView uses for
@@ -203,8 +213,8 @@ namespace CalnoRo.Views
         {
             // Both templates are created once and shared: the selector uses them, and they are
             // also registered in the pane resources.
-            var destinationTemplate = new DataTemplate(new DestinationTemplateLoader { root = this }.LoadDataTemplate);
-            var contentTemplate = new DataTemplate(new ContentTemplateLoader { root = this }.LoadDataTemplate);
+            var destinationTemplate = new DataTemplate(CreateFavouriteDestinationCell);
+            var contentTemplate = new DataTemplate(CreateFavouriteContentCell);
             // The selector chooses between the content and destination templates for each
             // favourite item.
             var favTemplateSelector = new FavouritesDataTemplateSelector

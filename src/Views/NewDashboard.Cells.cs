@@ -1,45 +1,10 @@
 using CalnoRo.Views.Templates;
-using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 
 namespace CalnoRo.Views
 {
     public partial class NewDashboard : ContentPage
     {
-        // The controls that InitializeComponent builds and the handlers use.
-        ListView listView, favLv;
-        StackLayout content, indicator, loader, originalContent, ProfilePicFrameID;
-        Label loadingTitle, title, noFavs, favourtiesCountLabelID, uName, uEmail;
-        ContentView exploreLayoutID, favouritesLayoutID, profileLayoutID;
-        Image exploreImageID, favourtiesImageID, profileImageID;
-        Label exploreLabelID, favourtiesLabelID, profileLabelID;
-        Grid badgeCount;
-        CircleImage ProfilePicIVID;
-
-        /// <summary>
-        /// Each loader hands its list a new cell of one kind per row.
-        /// </summary>
-        class DestinationsItemTemplateLoader
-        {
-            public NewDashboard root;
-
-            public object LoadDataTemplate() => CreateDestinationCell();
-        }
-
-        class DestinationTemplateLoader
-        {
-            public NewDashboard root;
-
-            public object LoadDataTemplate() => CreateFavouriteDestinationCell();
-        }
-
-        class ContentTemplateLoader
-        {
-            public NewDashboard root;
-
-            public object LoadDataTemplate() => CreateFavouriteContentCell();
-        }
-
         private static ViewCell CreateFavouriteDestinationCell()
         {
             return CreateFavouriteCell(new FavouritesDestinationTemplate());
