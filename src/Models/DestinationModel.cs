@@ -28,12 +28,11 @@ namespace CalnoRo.Models
         {
             get
             {
-                var uriImageSource1 = new UriImageSource()
+                return new UriImageSource()
                 {
                     Uri = new Uri("https://media.example/admin/wp-content/uploads/2019/03/1440x560.jpg"),
                     CachingEnabled = false
                 };
-                return uriImageSource1;
             }
 
         }

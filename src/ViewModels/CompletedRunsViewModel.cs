@@ -78,52 +78,52 @@ namespace CalnoRo.ViewModels
                                 RLog.RLogError("DEV-->", "If Response == " + response.StatusCode);
                                 // The results node is turned back into JSON text and deserialized
                                 // again so the typed model binding applies to it.
-                                List<CompletedRun> resultListn = JsonConvert.DeserializeObject<List<CompletedRun>>(completedRunResult.results.ToString());
-                                for (int i = 0; i < resultListn.Count; i++)
+                                List<CompletedRun> resultList = JsonConvert.DeserializeObject<List<CompletedRun>>(completedRunResult.results.ToString());
+                                for (int i = 0; i < resultList.Count; i++)
                                 {
-                                    CompletedRun nn = new CompletedRun();
-                                    nn.id = resultListn[i].id;
-                                    nn.name = resultListn[i].name;
-                                    nn.image = resultListn[i].image;
-                                    nn.fav_type = resultListn[i].fav_type;
-                                    nn.slug = resultListn[i].slug;
-                                    nn.title = resultListn[i].title;
-                                    nn.thumbnail = resultListn[i].thumbnail;
-                                    nn.organiser = resultListn[i].organiser;
-                                    nn.organiser_image = resultListn[i].organiser_image;
-                                    nn.cat_title = resultListn[i].cat_title;
-                                    nn.location = resultListn[i].location;
-                                    nn.booking = resultListn[i].booking;
-                                    nn.promote = resultListn[i].promote;
-                                    nn.description = resultListn[i].description;
-                                    nn.description_view = resultListn[i].description_view;
-                                    nn.description_of_game = resultListn[i].description_of_game;
-                                    nn.features_key_points = resultListn[i].features_key_points;
-                                    nn.estimated_reading_time = resultListn[i].estimated_reading_time;
-                                    nn.skill_level = resultListn[i].skill_level;
-                                    nn.estimated_time = resultListn[i].estimated_time;
-                                    nn.type_of_game = resultListn[i].type_of_game;
-                                    nn.features_seen_view = resultListn[i].features_seen_view;
-                                    nn.read_site_url = resultListn[i].read_site_url;
-                                    nn.featured_image = resultListn[i].featured_image;
-                                    nn.view_type = resultListn[i].view_type;
-                                    nn.features_of_route = resultListn[i].features_of_route;
-                                    nn.video_play_back_time = resultListn[i].video_play_back_time;
-                                    nn.route = resultListn[i].route;
-                                    nn.distance = resultListn[i].distance;
-                                    nn.gpx_file = resultListn[i].gpx_file;
-                                    nn.date_time = resultListn[i].date_time;
+                                    CompletedRun run = new CompletedRun();
+                                    run.id = resultList[i].id;
+                                    run.name = resultList[i].name;
+                                    run.image = resultList[i].image;
+                                    run.fav_type = resultList[i].fav_type;
+                                    run.slug = resultList[i].slug;
+                                    run.title = resultList[i].title;
+                                    run.thumbnail = resultList[i].thumbnail;
+                                    run.organiser = resultList[i].organiser;
+                                    run.organiser_image = resultList[i].organiser_image;
+                                    run.cat_title = resultList[i].cat_title;
+                                    run.location = resultList[i].location;
+                                    run.booking = resultList[i].booking;
+                                    run.promote = resultList[i].promote;
+                                    run.description = resultList[i].description;
+                                    run.description_view = resultList[i].description_view;
+                                    run.description_of_game = resultList[i].description_of_game;
+                                    run.features_key_points = resultList[i].features_key_points;
+                                    run.estimated_reading_time = resultList[i].estimated_reading_time;
+                                    run.skill_level = resultList[i].skill_level;
+                                    run.estimated_time = resultList[i].estimated_time;
+                                    run.type_of_game = resultList[i].type_of_game;
+                                    run.features_seen_view = resultList[i].features_seen_view;
+                                    run.read_site_url = resultList[i].read_site_url;
+                                    run.featured_image = resultList[i].featured_image;
+                                    run.view_type = resultList[i].view_type;
+                                    run.features_of_route = resultList[i].features_of_route;
+                                    run.video_play_back_time = resultList[i].video_play_back_time;
+                                    run.route = resultList[i].route;
+                                    run.distance = resultList[i].distance;
+                                    run.gpx_file = resultList[i].gpx_file;
+                                    run.date_time = resultList[i].date_time;
                                     // Only the first entry hides its separator line; for three
                                     // runs the flags are false, true, true.
                                     if (i == 0)
                                     {
-                                        nn.isLineVisible = false;
+                                        run.isLineVisible = false;
                                     }
                                     else
                                     {
-                                        nn.isLineVisible = true;
+                                        run.isLineVisible = true;
                                     }
-                                    updatedList.Add(nn);
+                                    updatedList.Add(run);
                                 }
                             }
                             else

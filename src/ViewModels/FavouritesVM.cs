@@ -35,12 +35,12 @@ namespace CalnoRo.ViewModels
         {
             try
             {
-                var tmp = await GetFavouritesList();
+                var favourites = await GetFavouritesList();
 
                 // A failed fetch throws rather than yielding a list, so the shown list is replaced
                 // only by one that loaded.
-                if (tmp != null)
-                    Favourites.ReplaceRange(tmp);
+                if (favourites != null)
+                    Favourites.ReplaceRange(favourites);
             }
             catch (Exception)
             {
@@ -86,7 +86,7 @@ namespace CalnoRo.ViewModels
                                 // convert to the property type throws and stops the whole loop.
                                 var fav = new Favourite
                                 {
-                                    id = (long?)favourite.id,
+                                    id = favourite.id,
                                     name = favourite.name,
                                     image = favourite.image,
                                     fav_type = favourite.fav_type,

@@ -34,16 +34,16 @@ namespace CalnoRo.ViewModels
 
                     HttpContent content = new StringContent(jsonString, Encoding.UTF8, "application/json");
 
-                    var response = await client.PostAsync(url, new StringContent(jsonString, Encoding.UTF8, "application/json"));
+                    var response = await client.PostAsync(url, content);
 
                     // Only a 200 response is parsed; any other status, or a body whose success is
                     // false, falls through to false without touching the settings.
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        var resultTask = await response.Content.ReadAsStringAsync();
+                        var responseBody = await response.Content.ReadAsStringAsync();
 
                         // Parse success response
-                        LoginReponse loginResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginReponse>(resultTask);
+                        LoginReponse loginResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginReponse>(responseBody);
 
                         if (loginResponse != null && loginResponse.success)
                         {
@@ -63,11 +63,9 @@ namespace CalnoRo.ViewModels
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    // The exception is read but not logged, so a failed sign-in leaves no trace.
-                    _ = e.Message;
-                    _ = e.StackTrace;
+                    // The exception is not logged, so a failed sign-in leaves no trace.
                     return false;
                 }
             }

@@ -58,7 +58,7 @@ namespace CalnoRo.ViewModels
         /// </summary>
         private async Task<List<DestinationModel>> GetDestinationsList()
         {
-            var lsit = new List<DestinationModel>();
+            var list = new List<DestinationModel>();
             try
             {
                  using (var client = new HttpClient())
@@ -84,23 +84,22 @@ namespace CalnoRo.ViewModels
                                 while (Index < data.results.Count)
                                 {
                                     var item = data.results[Index];
-                                    string image = (string)item.image;
 
                                     DestinationModel cell = new DestinationModel
                                     {
                                         Index = Index,
-                                        id = (long?)item.id,
+                                        id = item.id,
                                         title = item.title,
                                         slug = item.slug,
                                         description = item.description,
                                         location = item.location,
                                         booking = item.booking,
                                         ad_link = item.ad_link,
-                                        image = image
+                                        image = item.image
                                     };
 
 
-                                    lsit.Add(cell);
+                                    list.Add(cell);
 
                                     // Iterating counter
                                     Index++;
@@ -116,7 +115,7 @@ namespace CalnoRo.ViewModels
             }
             // If an exception happens partway through the loop, the items added before it are
             // still returned.
-            return lsit;
+            return list;
         }
 
         /// <summary>
@@ -175,7 +174,7 @@ namespace CalnoRo.ViewModels
                                 {
                                     // Favourite model
                                     Favourite fav = new Favourite();
-                                    fav.id = (long?)item.id;
+                                    fav.id = item.id;
                                     fav.name = item.name;
                                     fav.image = item.image;
                                     fav.fav_type = item.fav_type;

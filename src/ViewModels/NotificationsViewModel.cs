@@ -84,23 +84,23 @@ namespace CalnoRo.ViewModels
                     // list empty.
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                     {
-                        dynamic HomeData = JsonConvert.DeserializeObject<dynamic>(response.Content.ReadAsStringAsync().Result);
+                        dynamic responseJson = JsonConvert.DeserializeObject<dynamic>(response.Content.ReadAsStringAsync().Result);
                         // A status field other than 1 means the results are not read, and the
                         // returned list stays empty.
-                        if (HomeData != null && HomeData.status == 1)
+                        if (responseJson != null && responseJson.status == 1)
                         {
-                            List<Notification> temp = JsonConvert.DeserializeObject<List<Notification>>(HomeData.results.ToString());
-                            for (int i = 0; i < temp.Count; i++)
+                            List<Notification> results = JsonConvert.DeserializeObject<List<Notification>>(responseJson.results.ToString());
+                            for (int i = 0; i < results.Count; i++)
                             {
                                 var each = new Notification();
-                                each.post_title = temp[i].post_title;
-                                each.post_type = temp[i].post_type;
-                                each.thumbnail = temp[i].thumbnail;
-                                each.post_date = temp[i].post_date;
-                                each.post_id = temp[i].post_id;
-                                each.description = temp[i].description;
-                                each.description_of_game = temp[i].description_of_game;
-                                each.description_view = temp[i].description_view;
+                                each.post_title = results[i].post_title;
+                                each.post_type = results[i].post_type;
+                                each.thumbnail = results[i].thumbnail;
+                                each.post_date = results[i].post_date;
+                                each.post_id = results[i].post_id;
+                                each.description = results[i].description;
+                                each.description_of_game = results[i].description_of_game;
+                                each.description_view = results[i].description_view;
                                 // The first item has no separator line and every later item has
                                 // one, so the list draws lines only between items.
                                 if (i == 0)

@@ -42,7 +42,7 @@ namespace CalnoRo.ViewModels
 
         private async Task<List<DestinationModel>> GetDestinationsList()
         {
-            List<DestinationModel> lsit = new List<DestinationModel>();
+            List<DestinationModel> list = new List<DestinationModel>();
 
             try
             {
@@ -62,22 +62,20 @@ namespace CalnoRo.ViewModels
                         {
                             for (int i = 0; i < json.results.Count; i++)
                             {
-                                string image = (string)json.results[i].image;
-
                                 // Index records the entry's position in the response, starting at
                                 // 0, so the third result gets Index 2.
-                                DestinationModel innerDict = new DestinationModel() { Index = i };
+                                DestinationModel destination = new DestinationModel() { Index = i };
 
-                                innerDict.id = json.results[i].id;
-                                innerDict.title = json.results[i].title;
-                                innerDict.slug = json.results[i].slug;
-                                innerDict.description = json.results[i].description;
-                                innerDict.location = json.results[i].location;
-                                innerDict.booking = json.results[i].booking;
-                                innerDict.ad_link = json.results[i].ad_link;
-                                innerDict.image = image;
+                                destination.id = json.results[i].id;
+                                destination.title = json.results[i].title;
+                                destination.slug = json.results[i].slug;
+                                destination.description = json.results[i].description;
+                                destination.location = json.results[i].location;
+                                destination.booking = json.results[i].booking;
+                                destination.ad_link = json.results[i].ad_link;
+                                destination.image = json.results[i].image;
 
-                                lsit.Add(innerDict);
+                                list.Add(destination);
                             }
                         }
                     }
@@ -88,7 +86,7 @@ namespace CalnoRo.ViewModels
                 Console.WriteLine(ex.Message);
             }
 
-            return lsit;
+            return list;
         }
     }
 }

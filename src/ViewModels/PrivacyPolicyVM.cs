@@ -50,10 +50,10 @@ namespace CalnoRo.ViewModels
                     var response = await client.GetAsync(uri);
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                     {
-                        dynamic HomeData = JsonConvert.DeserializeObject<dynamic>(response.Content.ReadAsStringAsync().Result);
+                        dynamic responseJson = JsonConvert.DeserializeObject<dynamic>(response.Content.ReadAsStringAsync().Result);
                         // Indexing results throws if it is missing or empty; the catch below logs
                         // it and PrivacyPolicy keeps its previous value.
-                        dynamic privacy = HomeData.results[0];
+                        dynamic privacy = responseJson.results[0];
                         if (privacy != null)
                         {
                             var policy = new PrivacyPolicyModel

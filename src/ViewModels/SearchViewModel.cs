@@ -58,12 +58,12 @@ namespace CalnoRo.ViewModels
                             // Reading .Result blocks this async method until the body is read; the
                             // whole payload is parsed as dynamic, so misspelled field names fail
                             // only at run time.
-                            dynamic jsonDe = JsonConvert.DeserializeObject(result.Content.ReadAsStringAsync().Result);
+                            dynamic responseJson = JsonConvert.DeserializeObject(result.Content.ReadAsStringAsync().Result);
                             // A missing status or a value other than 1 is treated as no results.
-                            if (jsonDe.status == 1)
+                            if (responseJson.status == 1)
                             {
                                 int count = 0;
-                                foreach (var items in jsonDe.results)
+                                foreach (var item in responseJson.results)
                                 {
                                     var searchModel = new SearchModel();
 
@@ -78,57 +78,57 @@ namespace CalnoRo.ViewModels
                                         searchModel.isLineVisible = true;
                                     }
 
-                                    searchModel.id = items.id;
-                                    searchModel.title = items.title;
-                                    searchModel.type = items.type;
-                                    searchModel.slug = items.slug;
-                                    searchModel.url = items.url;
-                                    searchModel.status = items.status;
-                                    searchModel.thumbnail = items.thumbnail;
-                                    searchModel.featured_image = items.featured_image;
-                                    searchModel.description = items.description;
+                                    searchModel.id = item.id;
+                                    searchModel.title = item.title;
+                                    searchModel.type = item.type;
+                                    searchModel.slug = item.slug;
+                                    searchModel.url = item.url;
+                                    searchModel.status = item.status;
+                                    searchModel.thumbnail = item.thumbnail;
+                                    searchModel.featured_image = item.featured_image;
+                                    searchModel.description = item.description;
                                     // A missing or JSON null promote becomes false so the flag
                                     // always has a value.
-                                    if (items.promote != null)
+                                    if (item.promote != null)
                                     {
-                                        searchModel.promote = items.promote;
+                                        searchModel.promote = item.promote;
                                     }
                                     else
                                     {
                                         searchModel.promote = false;
                                     }
 
-                                    searchModel.organiser = items.organiser;
-                                    searchModel.organiser_image = items.organiser_image;
-                                    searchModel.description_of_game = items.description_of_game;
-                                    searchModel.description_view = items.description_view;
-                                    searchModel.estimated_time = items.estimated_time;
-                                    searchModel.game_site_url = items.game_site_url;
-                                    searchModel.skill_level = items.skill_level;
-                                    searchModel.features_key_points = items.features_key_points;
-                                    searchModel.estimated_reading_time = items.estimated_reading_time;
-                                    searchModel.view_image_url = items.view_image_url;
-                                    searchModel.features_seen_view = items.features_seen_view;
-                                    searchModel.gpx_file = items.gpx_file;
-                                    searchModel.view_type = items.view_type;
-                                    searchModel.distance = items.distance;
-                                    searchModel.video_play_back_time = items.video_play_back_time;
-                                    searchModel.features_of_route = items.features_of_route;
-                                    searchModel.route = items.route;
-                                    searchModel.read_site_url = items.read_site_url;
-                                    searchModel.type_of_game = items.type_of_game;
-                                    searchModel.destination_title = items.destination_title;
+                                    searchModel.organiser = item.organiser;
+                                    searchModel.organiser_image = item.organiser_image;
+                                    searchModel.description_of_game = item.description_of_game;
+                                    searchModel.description_view = item.description_view;
+                                    searchModel.estimated_time = item.estimated_time;
+                                    searchModel.game_site_url = item.game_site_url;
+                                    searchModel.skill_level = item.skill_level;
+                                    searchModel.features_key_points = item.features_key_points;
+                                    searchModel.estimated_reading_time = item.estimated_reading_time;
+                                    searchModel.view_image_url = item.view_image_url;
+                                    searchModel.features_seen_view = item.features_seen_view;
+                                    searchModel.gpx_file = item.gpx_file;
+                                    searchModel.view_type = item.view_type;
+                                    searchModel.distance = item.distance;
+                                    searchModel.video_play_back_time = item.video_play_back_time;
+                                    searchModel.features_of_route = item.features_of_route;
+                                    searchModel.route = item.route;
+                                    searchModel.read_site_url = item.read_site_url;
+                                    searchModel.type_of_game = item.type_of_game;
+                                    searchModel.destination_title = item.destination_title;
                                     // These fields are read in their own try so that a failed
                                     // binding on any of them skips only the remaining ones in this
                                     // block, and the item is still added.
                                     try
                                     {
-                                        searchModel.base_url = items.base_url;
-                                        searchModel.partner_id = items.partner_id;
-                                        searchModel.partner_token = items.partner_token;
-                                        searchModel.user_id = items.user_id;
-                                        searchModel.city_id = items.city_id;
-                                        searchModel.treasure_hunt_id = items.treasure_hunt_id;
+                                        searchModel.base_url = item.base_url;
+                                        searchModel.partner_id = item.partner_id;
+                                        searchModel.partner_token = item.partner_token;
+                                        searchModel.user_id = item.user_id;
+                                        searchModel.city_id = item.city_id;
+                                        searchModel.treasure_hunt_id = item.treasure_hunt_id;
                                     }
                                     catch (Exception)
                                     {

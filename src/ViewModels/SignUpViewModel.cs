@@ -103,11 +103,8 @@ namespace CalnoRo.ViewModels
                         }
                     }
                 }
-                catch (Exception tException)
+                catch (Exception)
                 {
-                    var innerException = tException.Message;
-                    var stackTrace = tException.StackTrace;
-
                     // Any exception, from the network or from parsing, gives "", the same as an
                     // unrecognised reply.
                     return "";
