@@ -33,8 +33,6 @@ namespace CalnoRo.Views
                     Content = indicator;
                 });
                 await (this.BindingContext as ViewModels.PrivacyPolicyVM)?.GetWelmeDorPolicy();
-                var x = pp.Text;
-             
             }
             catch (Exception ex)
             {

@@ -91,13 +91,13 @@ namespace CalnoRo.Views
             if (lv.SelectedItem == null) return;
             try
             {
-                 if (e.SelectedItem is SearchModel fav)
+                 if (e.SelectedItem is SearchModel result)
                 {
                     Analytics.TrackEvent("Pages Clicked", new Dictionary<string, string>
                     {
                      { "Pages", "Search Results Single Content Page" }
                     });
-                    var model = GetSingleDestinationModel(fav);
+                    var model = GetSingleDestinationModel(result);
                     this.Navigation.PushModalAsync(new SingleDestinationDetailPage(model, model.title, "Search"));
 
                 }
@@ -115,46 +115,46 @@ namespace CalnoRo.Views
                 catch (Exception exp) { }
             }
         }
-        private SingleDestinationModel GetSingleDestinationModel(SearchModel fav)
+        private SingleDestinationModel GetSingleDestinationModel(SearchModel result)
         {
-            var newFav = new SingleDestinationModel();
-            newFav.title = fav.title;
-            newFav.id = fav.id;
-            newFav.organiser = fav.organiser;
-            newFav.organiser_image = fav.organiser_image;
-            newFav.type = fav.type;
-            newFav.description = fav.description;
-            newFav.description_view = fav.description_view;
-            newFav.description_of_game = fav.description_of_game;
-            newFav.features_key_points = fav.features_key_points;
-            newFav.estimated_reading_time = fav.estimated_reading_time;
-            newFav.skill_level = fav.skill_level;
-            newFav.estimated_time = fav.estimated_time;
-            newFav.type_of_game = fav.type_of_game;
-            newFav.features_seen_view = fav.features_seen_view;
-            newFav.view_type = fav.view_type;
-            newFav.features_of_route = fav.features_of_route;
-            newFav.video_play_back_time = fav.video_play_back_time;
-            newFav.route = fav.route;
-            newFav.read_site_url = fav.read_site_url;
-            newFav.featured_image = fav.featured_image;
-            newFav.gpx_file = fav.gpx_file;
-            newFav.view_image_url = fav.view_image_url;
-            newFav.destination_title = fav.destination_title;
+            var singleDest = new SingleDestinationModel();
+            singleDest.title = result.title;
+            singleDest.id = result.id;
+            singleDest.organiser = result.organiser;
+            singleDest.organiser_image = result.organiser_image;
+            singleDest.type = result.type;
+            singleDest.description = result.description;
+            singleDest.description_view = result.description_view;
+            singleDest.description_of_game = result.description_of_game;
+            singleDest.features_key_points = result.features_key_points;
+            singleDest.estimated_reading_time = result.estimated_reading_time;
+            singleDest.skill_level = result.skill_level;
+            singleDest.estimated_time = result.estimated_time;
+            singleDest.type_of_game = result.type_of_game;
+            singleDest.features_seen_view = result.features_seen_view;
+            singleDest.view_type = result.view_type;
+            singleDest.features_of_route = result.features_of_route;
+            singleDest.video_play_back_time = result.video_play_back_time;
+            singleDest.route = result.route;
+            singleDest.read_site_url = result.read_site_url;
+            singleDest.featured_image = result.featured_image;
+            singleDest.gpx_file = result.gpx_file;
+            singleDest.view_image_url = result.view_image_url;
+            singleDest.destination_title = result.destination_title;
 
             try
             {
-                newFav.base_url = fav.base_url;
-                newFav.partner_id = fav.partner_id;
-                newFav.partner_token = fav.partner_token;
-                newFav.user_id = fav.user_id;
-                newFav.city_id = fav.city_id;
-                newFav.treasure_hunt_id = fav.treasure_hunt_id;
+                singleDest.base_url = result.base_url;
+                singleDest.partner_id = result.partner_id;
+                singleDest.partner_token = result.partner_token;
+                singleDest.user_id = result.user_id;
+                singleDest.city_id = result.city_id;
+                singleDest.treasure_hunt_id = result.treasure_hunt_id;
             }
             catch (Exception p)
             {
             }
-            return newFav;
+            return singleDest;
         }
     }
 }

@@ -223,9 +223,9 @@ namespace CalnoRo.Views
 
             // A missing email means nobody is signed in, so the tap is ignored without any
             // message.
-            var currentUserText = Preferences.Get(AppConstants.KEY_EMAIL, null);
+            var email = Preferences.Get(AppConstants.KEY_EMAIL, null);
 
-            if (string.IsNullOrEmpty(currentUserText) || vm == null)
+            if (string.IsNullOrEmpty(email) || vm == null)
             {
                 return;
             }
@@ -238,7 +238,7 @@ namespace CalnoRo.Views
             {
                 // When the add or delete call returns false, the button keeps its previous image
                 // and text.
-                added = await vm?.AddFavorite(currentUserText, model.id);
+                added = await vm?.AddFavorite(email, model.id);
 
                 if (added)
                 {
@@ -250,7 +250,7 @@ namespace CalnoRo.Views
             }
             else
             {
-                added = await vm?.DeleteFavorite(currentUserText, model.id);
+                added = await vm?.DeleteFavorite(email, model.id);
 
                 if (added)
                 {

@@ -172,10 +172,10 @@ namespace CalnoRo.Views
 
             try
             {
-                var lst = e.SelectedItem as SingleDestinationModel;
-                if(lst!=null)
+                var post = e.SelectedItem as SingleDestinationModel;
+                if(post!=null)
                 {
-                    Navigation.PushModalAsync(new SingleDestinationDetailPage(lst,titleContent.Text, "From_Single_Destination"), false);
+                    Navigation.PushModalAsync(new SingleDestinationDetailPage(post,titleContent.Text, "From_Single_Destination"), false);
                 }
             }
             catch (Exception ex)

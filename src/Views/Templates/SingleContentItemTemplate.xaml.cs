@@ -9,22 +9,22 @@ namespace CalnoRo.Views.Templates
     public partial class SingleContentItemTemplate : ContentView
     {
         public static BindableProperty SingleContentHeaderImageProperty = BindableProperty.Create(
-                    nameof(SingleContentHeaderImage), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentHeaderImage), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay);
 
         public static BindableProperty SingleContentThumbnailProperty = BindableProperty.Create(
-                    nameof(SingleContentThumbnail), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentThumbnail), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay);
 
         public static BindableProperty SingleContentPromoteVisbiltyProperty = BindableProperty.Create(
-                    nameof(SingleContentPromoteVisbility), typeof(bool), typeof(SingleContentItemTemplate), default(bool), BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentPromoteVisbility), typeof(bool), typeof(SingleContentItemTemplate), default(bool), BindingMode.TwoWay);
 
         public static BindableProperty SingleContentTitleProperty = BindableProperty.Create(
-                    nameof(SingleContentTitle), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentTitle), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay);
 
         public static BindableProperty SingleContentLocationProperty = BindableProperty.Create(
-                    nameof(SingleContentLocation), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentLocation), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay);
 
         public static BindableProperty SingleContentDescriptionProperty = BindableProperty.Create(
-                    nameof(SingleContentDescription), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay, null, null, null, null, null);
+                    nameof(SingleContentDescription), typeof(string), typeof(SingleContentItemTemplate), string.Empty, BindingMode.TwoWay);
 
         public string SingleContentHeaderImage
         {

@@ -88,17 +88,17 @@ namespace CalnoRo.Views.Templates
 
         private void lv_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var item = (ListView)sender;
+            var listView = (ListView)sender;
 
-            if (item.SelectedItem == null)
+            if (listView.SelectedItem == null)
             {
                 return;
             }
             try
             {
-                if (item.SelectedItem is SingleDestinationModel comment)
+                if (listView.SelectedItem is SingleDestinationModel post)
                 {
-                    int selectedItemIndex = ListSource.IndexOf(comment);
+                    int selectedItemIndex = ListSource.IndexOf(post);
 
                     Navigation.PushModalAsync(new SingleDestinationDetailPage1(ListSource, selectedItemIndex, Model.booking, item_.title), false);
                 }
@@ -111,7 +111,7 @@ namespace CalnoRo.Views.Templates
             {
                 try
                 {
-                    item.SelectedItem = null;
+                    listView.SelectedItem = null;
                 }
                 catch (Exception ex)
                 {
